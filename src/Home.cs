@@ -167,6 +167,7 @@ public class Home : MonoBehaviour, IPermissionInterface
         }
         firstIn = false;
         ModuleManager.Instance.EnterModule("selfie1.0_home", false);
+        StartCoroutine(download());
     }
 
     public bool CheckNetWorkConnected(){
@@ -412,7 +413,10 @@ public class Home : MonoBehaviour, IPermissionInterface
     public void onPermissionGranted(string requestCode)
     {
 		Debug.Log ("onPermissionGranted <--------");
-        UIManager.OpenTakingPhotoOfDIY(0, true);
+        if (goScene == 1)
+            UIManager.OpenTakingPhotoOfDIY(0, true);
+        else if (goScene == 2)
+            GoDecorationScene();
     }
 
     public void onPermissionDenied(string requestCode)

@@ -257,6 +257,12 @@ public class IapManager : MonoBehaviour
         PluginManager.Instance.OnRestoreSuccessEvent += OnRestoreSuccess;
         PluginManager.Instance.OnStartIapEvent += OnProductRequestBegin;
         PluginManager.Instance.OnEndIapEvent += OnProductRequestEnd;
+        PluginManager.Instance.OnPurchaseFailedEvent += OnPurchaseFailed;
+        PluginManager.Instance.OnPurchaseCancelledEvent += OnPurchaseCancelled;
+        PluginManager.Instance.OnRestoreFailedEvent += OnRestoreFailed;
+        PluginManager.Instance.OnRestoreCancelledEvent += OnRestoreCancelled;
+        PluginManager.Instance.OnNoRestoreEvent += OnNoRestore;
+        PluginManager.Instance.OnProductsNotReadyEvent += OnProductsNotReady;
     }
 
     #region API

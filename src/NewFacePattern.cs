@@ -5,9 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using System.Xml.Serialization;
-using MBaaS;
-using ServerCommon;
-using ProtocalData;
 
 public class NewFacePattern : MonoBehaviour
 {

@@ -66,7 +66,7 @@ public class ScrollRectItemClickHandle : MonoBehaviour
                 else
                 {
                     // The overlay is removed only when the ad callback reports true.
-                    PluginManager.Instance.ShowInterstitialRewardAd(flag =>
+                    PluginManager.Instance.ShowRewardAdOrShowCrossIfRewardNotReady(flag =>
                 {
                     if (flag)
                     {

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using System.IO;
-using BestHTTP;
 using DG.Tweening;
 
 

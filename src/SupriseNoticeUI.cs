@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using BestHTTP;
 
 using Spine.Unity;
 using Spine;

@@ -413,7 +413,7 @@ public class SupriseUI : MonoBehaviour {
 
 				// The save waits for storage permission; when it is refused, only Android shows
 				// the failure message.
-				PluginManager.Instance.OnPermissionAction = delegate(bool value, string code) {
+				PluginManager.Instance.OnPermissionAction = delegate(bool value) {
 					if(value) {
 	                    PluginManager.Instance.sharePlugin.SaveImage("CrazyAnimalSelfie", m_bytes, m_bytes.Length);
 					} else if(Application.platform == RuntimePlatform.Android) {
@@ -440,7 +440,7 @@ public class SupriseUI : MonoBehaviour {
 		Texture2D texture = Capture();
 		byte [] m_bytes = texture.EncodeToJPG(90);
 		GameData.shareImgBytes = m_bytes;
-		PluginManager.Instance.OnPermissionAction = delegate(bool value, string code) {
+		PluginManager.Instance.OnPermissionAction = delegate(bool value) {
 			if(value) {
 				PluginManager.Instance.sharePlugin.SaveImage("CrazyAnimalSelfie", m_bytes, m_bytes.Length);
 			} else if(Application.platform == RuntimePlatform.Android) {

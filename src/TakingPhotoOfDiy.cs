@@ -157,7 +157,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
             AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/pop_up_open");
         }, 0f, false);
 
-        // These handlers are added here but never removed in OnDestroy.
+        // These handlers are taken off again in OnDestroy.
         PluginManager.Instance.OnAdsRemoveHandler += OnCloseVedio;
         PluginManager.Instance.OnAdsShowHandler += OnAdsShow;
 
@@ -189,6 +189,8 @@ public class TakingPhotoOfDiy : MonoBehaviour
         // Cancels every scheduled callback when this screen goes away, so none runs on destroyed
         // objects.
         ScheduleManager.UnScheduleAll();
+        PluginManager.Instance.OnAdsRemoveHandler -= OnCloseVedio;
+        PluginManager.Instance.OnAdsShowHandler -= OnAdsShow;
     }
 
     public void OnCloseVedio(AdType adType)

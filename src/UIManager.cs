@@ -232,7 +232,7 @@ public class UIManager : MonoBehaviour
 	
 	public static void ShowDiyPopUp(Transform canvas)
 	{
-		ShowPopUp(canvas, PopupType.eDiy);
+		ShowPopUp(canvas, PopupType.eDIY);
 	}
 	
 	public static void ShowBuildInPopUp(Transform canvas)

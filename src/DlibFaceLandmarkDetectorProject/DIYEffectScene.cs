@@ -1,6 +1,5 @@
 using Plugin_Ext;
 using DlibFaceLandmarkDetector;
-using DlibFaceLandmarkDetector.UnityUtils;
 using OpenCVForUnity;
 using System;
 using System.Collections;
@@ -89,6 +88,11 @@ namespace DlibFaceLandmarkDetectorProject
             {
                 webCamTextureToMatHelper.Pause();
             }
+        }
+        void OnDestroy()
+        {
+            PluginManager.Instance.OnAdsRemoveHandler -= OnCloseVedio;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShow;
         }
         public void OnFlipCamera(bool frontFace)
         {
@@ -242,9 +246,9 @@ namespace DlibFaceLandmarkDetectorProject
         /// <returns>The lips texture.</returns>
         protected override Texture getLipsTexture()
         {
-            // Lips ignore faceFilterType and always come from built-in resources.
+            // Lips only come from built-in resources: a user's face has none.
             Texture tex = null;
-            if (lipsTextureIndex > 0)
+            if (faceFilterType == FaceFilterType.eBuildIn && lipsTextureIndex > 0)
             {
                 tex = Resources.Load("mask/BuildIn2/" + lipsTextureNames[lipsTextureIndex - 1]) as Texture;
             }

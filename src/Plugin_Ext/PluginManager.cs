@@ -306,6 +306,24 @@ namespace Plugin_Ext
             m_isShowRate = false;
         }
 
+        System.Action<string> m_networkCheckCallBack;
+        /// <summary>
+        /// The phone answers the network check by message (OnNetworkCheck); off the phone the check
+        /// answers false at once, and the callback is called at once with that answer.
+        /// </summary>
+        public void AddNetworkCheckCallBack(System.Action<string> callBack)
+        {
+            m_networkCheckCallBack = callBack;
+            bool available = internalSDk.checkNetworkAvailable();
+            if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
+                callBack(available.ToString());
+        }
+        void OnNetworkCheck(string message)
+        {
+            if (m_networkCheckCallBack != null)
+                m_networkCheckCallBack(message);
+        }
+
         //Internal SDK
         public InternalSDKManagerScript internalSDk
         {
@@ -343,10 +361,11 @@ namespace Plugin_Ext
         /// <summary>
         /// Tries a rewarded ad first. Otherwise it shows an interstitial and marks the crossing
         /// state, so that closing that interstitial is reported as a reward. Returns false and
-        /// shows an alert when neither ad is loaded.
+        /// shows an alert when neither ad is loaded. callBack is told whether the reward came.
         /// </summary>
-        public bool ShowRewardAdOrShowCrossIfRewardNotReady()
+        public bool ShowRewardAdOrShowCrossIfRewardNotReady(System.Action<bool> callBack)
         {
+            m_rewardCallBack = callBack;
             if (CheckAdIsLoaded(AdType.AdTypeRewardedAds))
             {
                 Debug.Log("CheckAdIsLoaded(AdType.AdTypeRewardedAds)");
@@ -362,7 +381,16 @@ namespace Plugin_Ext
             }
             Debug.Log("Reward ad not ready, show tips");
             internalSDk.popAlertDialog("Please check your internet & try later!");
+            RewardCallBack(false);
             return false;
+        }
+        System.Action<bool> m_rewardCallBack;
+        void RewardCallBack(bool rewarded)
+        {
+            System.Action<bool> callBack = m_rewardCallBack;
+            m_rewardCallBack = null;
+            if (callBack != null)
+                callBack(rewarded);
         }
 
 
@@ -437,6 +465,7 @@ namespace Plugin_Ext
             if (type == AdType.AdTypeInterstitialAds && _requestingRewardAdStatus == RequestRewardAdStatus.RequestRewardAdStatusCrossing)
             {
                 _requestingRewardAdStatus = RequestRewardAdStatus.RequestRewardAdStatusFailed;
+                RewardCallBack(false);
             }
 
             if (OnAdsFailedHandler != null)
@@ -457,13 +486,15 @@ namespace Plugin_Ext
             // "RewardCross", amount 1 and not skipped, and the state returns to none.
             if (type == AdType.AdTypeInterstitialAds && _requestingRewardAdStatus == RequestRewardAdStatus.RequestRewardAdStatusCrossing)
             {
-
+                RewardCallBack(true);
                 if (OnAdsRewardHandler != null)
                 {
                     OnAdsRewardHandler("RewardCross", 1, false);
                     _requestingRewardAdStatus = RequestRewardAdStatus.RequestRewardAdStatusNode;
                 }
             }
+            if (type == AdType.AdTypeRewardedAds)
+                RewardCallBack(false); // closed without a reward
 
             if (OnAdsRemoveHandler != null)
             {
@@ -501,6 +532,7 @@ namespace Plugin_Ext
             mes += (msg["amount"].AsInt + "   ");
             mes += msg["isskipped"].AsInt;
             print(mes);
+            RewardCallBack(msg["isskipped"].AsInt == 0);
 
             if (OnAdsRewardHandler != null)
             {
@@ -562,6 +594,15 @@ namespace Plugin_Ext
         public event System.Action OnStartIapEvent;
         public event System.Action OnEndIapEvent;
         public event System.Action OnProductsNotReadyEvent;
+
+        public void PurchaseById(string productId, SkuType skuType)
+        {
+            iapPlugin.PurchaseProduct(productId, skuType);
+        }
+        public void RestoreAllPurchases()
+        {
+            iapPlugin.RestorePurchases();
+        }
 
         void OnPurchaseSuccess(string message)
         {

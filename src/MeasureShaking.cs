@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class MeasureShaking : MonoBehaviour
+{
+    public UnityAction<Transform> OnShake;
+}

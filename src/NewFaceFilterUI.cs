@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class NewFaceFilterUI : MonoBehaviour
+{
+    public UnityAction<Transform, FilterItemType, int, bool> onClickItem;
+}

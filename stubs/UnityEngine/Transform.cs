@@ -1,0 +1,162 @@
+// Stand-in for Unity's Transform and RectTransform: the hierarchy, local and world placement,
+// and the UI rectangle of anchors, pivot and size.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition = Vector3.zero;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent { get { return m_parent; } set { SetParent(value); } }
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public Transform root { get { return m_parent == null ? this : m_parent.root; } }
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (m_parent != null) m_parent.children.Remove(this);
+            m_parent = p;
+            if (p != null) { p.children.Add(this); gameObject.scene = p.root.gameObject.scene; }
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(scale.x / NZ(ps.x), scale.y / NZ(ps.y), scale.z / NZ(ps.z));
+            }
+            if (wasActive != gameObject.activeInHierarchy) Engine.ActivationChanged(gameObject, !wasActive);
+        }
+        static float NZ(float f) { return f == 0 ? 1 : f; }
+
+        public void SetAsLastSibling() { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Add(this); } }
+        public void SetAsFirstSibling() { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Insert(0, this); } }
+        public void SetSiblingIndex(int i) { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Insert(Mathf.Clamp(i, 0, m_parent.children.Count), this); } }
+        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
+
+        /// <summary>A child path such as "a/b/c"; inactive children are found too.</summary>
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform c in t.children)
+                    if (c.name == part && !c.destroyed) { next = c; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+        public Transform FindChild(string path) { return Find(path); }
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+
+        /// <summary>The local matrix; a RectTransform adds its anchor offset to localPosition.</summary>
+        internal virtual Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, localRotation, localScale); } }
+        public Matrix4x4 localToWorldMatrix { get { return m_parent == null ? localMatrix : m_parent.localToWorldMatrix * localMatrix; } }
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        public Vector3 position
+        {
+            get { return localToWorldMatrix.MultiplyPoint(Vector3.zero); }
+            set { localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
+            set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
+        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
+        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
+        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
+        public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
+        public void Translate(Vector3 v) { localPosition += v; }
+        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+    }
+
+    /// <summary>
+    /// localPosition is the pivot's place relative to the parent's pivot, as in the engine;
+    /// anchoredPosition is the pivot relative to the anchor point inside the parent's rect.
+    /// </summary>
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100);
+
+        Rect ParentRect
+        {
+            get
+            {
+                RectTransform p = m_parent as RectTransform;
+                return p == null ? new Rect(0, 0, 0, 0) : p.rect;
+            }
+        }
+        Vector2 AnchorPoint
+        {
+            get
+            {
+                Rect r = ParentRect;
+                return new Vector2(r.x + r.width * Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x),
+                    r.y + r.height * Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
+            }
+        }
+        public Vector2 anchoredPosition
+        {
+            get { return (Vector2)localPosition - AnchorPoint; }
+            set { Vector2 a = AnchorPoint; localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+        }
+        public Vector3 anchoredPosition3D
+        {
+            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
+            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
+        }
+        public Rect rect
+        {
+            get
+            {
+                Rect p = ParentRect;
+                float w = sizeDelta.x + p.width * (anchorMax.x - anchorMin.x);
+                float h = sizeDelta.y + p.height * (anchorMax.y - anchorMin.y);
+                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
+            }
+        }
+        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
+        {
+            Rect p = ParentRect;
+            if (axis == Axis.Horizontal) sizeDelta.x = size - p.width * (anchorMax.x - anchorMin.x);
+            else sizeDelta.y = size - p.height * (anchorMax.y - anchorMin.y);
+        }
+        public enum Axis { Horizontal, Vertical }
+
+        /// <summary>Bottom-left, top-left, top-right, bottom-right, in world space.</summary>
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
+        }
+    }
+}

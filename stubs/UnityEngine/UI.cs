@@ -1,0 +1,190 @@
+// Stand-in for Unity's UI, EventSystems and Events: the components hold their values and raise
+// their events; nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        /// <summary>The enabled EventSystem of the loaded scenes.</summary>
+        public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
+        public bool IsPointerOverGameObject() { return Host.PointerOverUI; }
+        public bool IsPointerOverGameObject(int pointerId) { return Host.PointerOverUI; }
+    }
+
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+        public Vector2 delta;
+        public int pointerId;
+    }
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform { get { return (RectTransform)transform; } }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Sprite overrideSprite;
+        public float fillAmount = 1;
+        public Type type;
+        public bool preserveAspect;
+        public Material material;
+        /// <summary>Sizes the rect to the sprite's pixels.</summary>
+        public void SetNativeSize()
+        {
+            Sprite s = overrideSprite ?? sprite;
+            if (s != null) rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = string.Empty;
+        public int fontSize = 14;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public Graphic targetGraphic;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
+        public Graphic graphic;
+        bool m_isOn;
+        /// <summary>Setting a new value raises onValueChanged; in a group, it turns the others off.</summary>
+        public bool isOn
+        {
+            get { return m_isOn; }
+            set
+            {
+                if (m_isOn == value) return;
+                m_isOn = value;
+                if (value && group != null)
+                    foreach (Toggle t in group.transform.GetComponentsInChildren<Toggle>(true))
+                        if (t != this && t.group == group) t.isOn = false;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public RectTransform content;
+        public RectTransform viewport;
+        public bool horizontal = true, vertical = true;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        public Vector2 velocity;
+        Vector2 m_position;
+        public Vector2 normalizedPosition
+        {
+            get { return m_position; }
+            set { m_position = value; onValueChanged.Invoke(value); }
+        }
+        public float horizontalNormalizedPosition { get { return m_position.x; } set { normalizedPosition = new Vector2(value, m_position.y); } }
+        public float verticalNormalizedPosition { get { return m_position.y; } set { normalizedPosition = new Vector2(m_position.x, value); } }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public float size = 0.2f;
+        public float value;
+    }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+    }
+
+    public class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding = new RectOffset();
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public Vector2 cellSize = new Vector2(100, 100);
+        public Vector2 spacing = Vector2.zero;
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public Vector2 referenceResolution = new Vector2(800, 600);
+        public float matchWidthOrHeight;
+    }
+}
