@@ -28,7 +28,7 @@ public class NewFacePattern : MonoBehaviour
 	private string[] frameTextureNames = new string[]{"allface_1", "allface_1", "allface_1", "allface_1", "allface_1"};
 
 	private string[] particleTextureNames = new string[]{
-		"3", "2", "1", "4", "5", "6", "7", "8", "9", "10", "11", "12"
+		"1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12"
 	};
 
 	private string[] picTextureNames = new string[]{
@@ -40,7 +40,7 @@ public class NewFacePattern : MonoBehaviour
 	};
 
 	private string[] noseTextureNames = new string[]{
-		"0", "1", "2", "3", "4","5","6", "8","7","9","10","11","12","13","14","15","16", "17" 
+		"0", "1", "2", "3", "4","5","6", "7","8","9","10","11","12","13","14","15","16", "17" 
 	};
 
 	//New Face
@@ -301,7 +301,7 @@ public class NewFacePattern : MonoBehaviour
 			if(itemType == FilterItemType.ePattern)
 			{
 				// itemIndex is 1-based into particleTextureNames. 0 or less means no pattern is
-				// selected, and above 12 throws. Index 1 loads "Painting_2_3", not "Painting_2_1".
+				// selected, and above 12 throws. Index 1 loads "Painting_2_1".
 				if(itemIndex <= 0)
 					return;
 
@@ -347,7 +347,7 @@ public class NewFacePattern : MonoBehaviour
 				if(faceFrameObj != null)
 				{
 					decoration = addDecoration (faceMaskObj, "Painting", decoImagePath, "Painting_2_" + particleTextureNames [itemIndex - 1], false);
-					localPos = noseMaskObj.transform.InverseTransformVector (worldPos);
+					localPos = faceMaskObj.transform.InverseTransformVector (worldPos);
 					decoration.transform.position = new Vector3(localPos.x, localPos.y, -1);
 					decoration.transform.localScale = new Vector3(1f,1f,1f);
 					decoration.GetComponent<SpriteRenderer> ().sortingOrder = faceCavasObj.GetComponent<RenderTexturePainter>().sortingOrder + 1;
@@ -400,9 +400,7 @@ public class NewFacePattern : MonoBehaviour
 					DragAndScale.usefull = true;
 					addedDecoration = true;
 					string decoImagePath = "NewFaceFilter/NewFace";
-					// noseTextureNames is not in numeric order. Index 1 gives "nose1_0", index 8
-					// "nose1_8" and index 9 "nose1_7", so reordering changes which nose each
-					// button adds.
+					// noseTextureNames starts at "0": index 1 gives "nose1_0".
 					GameObject decoration = addDecorationNormal("Nose", decoImagePath, "nose1_" + noseTextureNames [itemIndex - 1],true);
 					// activeFrameObj needs a child named "NoseFrame", or this line throws.
 					GameObject noseFrame = activeFrameObj.transform.Find("NoseFrame").gameObject;

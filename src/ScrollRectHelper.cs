@@ -52,10 +52,12 @@ public class ScrollRectHelper : MonoBehaviour {
         if (beginScroll) {
             countTime -= Time.deltaTime;
             if (countTime > 0) {                
-                tempPos.x = (tempPos.x * countTime) / totalScrollTime;
+                tempPos.x = (deltaPosX * countTime) / totalScrollTime;
                 content.anchoredPosition = tempPos;
             }
             else {
+                tempPos.x = 0;
+                content.anchoredPosition = tempPos;
                 beginScroll = false;
             }
         }

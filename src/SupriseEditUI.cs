@@ -46,7 +46,8 @@ using DG.Tweening;
 
         // initEffectSprite sets customHeadPath before its first yield, which replaces the value
         // read from GameData above. LoadTexture replaces it again once the picked image has been
-        // copied.
+        // copied, and hands the picked photo here to become the head.
+        OnPhotoPicked = delegate(Sprite sprite) { supriseEffectObj.GetComponent<SpriteRenderer>().sprite = sprite; };
         StartCoroutine(initEffectSprite());
     	StartCoroutine(LoadTexture("image.png"));
     }
@@ -106,7 +107,7 @@ using DG.Tweening;
         // ReadPixels has to run after the frame has rendered.
         yield return new WaitForEndOfFrame();
 
-        // GetGameObjectRect always returns the full screen rect, so the whole screen is captured.
+        // GetGameObjectRect gives the frame's screen rect, so only the card is captured.
         Rect rect = GetGameObjectRect(frameObj);
         Texture2D texture = Capture(rect);
 
@@ -169,28 +170,27 @@ using DG.Tweening;
     private Rect GetGameObjectRect(GameObject gameObj) {
         Vector3 rate = new Vector3(1, 1, 1);
         Debug.Log("rate: " + rate);
-        Vector3 pos = gameObj.transform.position;
         // Dividing by 100 converts sprite pixels to world units at 100 pixels per unit, the
         // Sprite.Create default. A 512-px-wide sprite is 5.12 units.
         Vector3 size = new Vector3(gameObj.GetComponent<SpriteRenderer>().sprite.rect.width / 100 * rate.x,
                                    gameObj.GetComponent<SpriteRenderer>().sprite.rect.height / 100 * rate.y, 0);
         Vector3 leftBottom = -size / 2;
-        leftBottom = gameObj.transform.TransformPoint(leftBottom) + pos;
+        leftBottom = gameObj.transform.TransformPoint(leftBottom);
         Vector3 screenPos1 = Camera.main.WorldToScreenPoint(leftBottom);
 
         Vector3 rightTop = size / 2;
-        rightTop = gameObj.transform.TransformPoint(rightTop) + pos;
+        rightTop = gameObj.transform.TransformPoint(rightTop);
         rightTop = Camera.main.WorldToScreenPoint(rightTop);
         float width = rightTop.x > Screen.width ? Screen.width - screenPos1.x : rightTop.x - screenPos1.x;
         float height = rightTop.y > Screen.height ? Screen.height - screenPos1.y : rightTop.y - screenPos1.y;
 
-        Rect rect = new Rect(0, 0, Screen.width, Screen.height);
+        Rect rect = new Rect(screenPos1.x, screenPos1.y, width, height);
         return rect;
     }
 
     /// <summary>
     /// Loads image.png, the file the preview's picker writes, from persistentDataPath.
-    /// OnPhotoPicked must have a subscriber by then, because invoking a null UnityAction throws.
+    /// OnPhotoPicked, set in Start, shows it as the head.
     /// The file is then copied, overwriting, to the card's head path, and customHeadPath is set to
     /// that copy.
     /// </summary>

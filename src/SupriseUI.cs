@@ -120,7 +120,7 @@ public class SupriseUI : MonoBehaviour {
         int index = int.Parse(indexString);
         Transform item = itemsParent.GetChild(index);
         item.Find("Locked").gameObject.SetActive(false);
-        item.Find("PageItem").gameObject.SetActive(true);
+        item.Find("Image").gameObject.SetActive(true);
 
         // Both the thumbnail and the large card are revealed so the gallery and the centre view
         // stay in step.

@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>Puts the whole stand-in back to new, with this desktop's defaults.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Engine.objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in Engine.objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             Engine.objects.Clear();
             Engine.destroyQueue.Clear();
             Engine.invokes.Clear();

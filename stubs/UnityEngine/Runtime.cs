@@ -89,7 +89,7 @@ namespace UnityEngine
         {
             string line = message == null ? "Null" : message.ToString();
             Host.Log.Add(line);
-            if (Host.Echo) Console.WriteLine(line);
+            if (Host.Echo) Console.WriteLine("[" + Time.time.ToString("F2") + " s] " + line);
         }
         public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log("Error: " + message); }

@@ -26,6 +26,7 @@ namespace Game.Tests
             Host.DataFolder = Data;
             Host.AssetsFolder = Path.Combine(Repo, "Assets");
             GameData.instance = new GameData();
+            Loading.nextScene = string.Empty;
         }
 
         public virtual void Dispose()
