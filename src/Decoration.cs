@@ -230,7 +230,11 @@ public class Decoration : MonoBehaviour {
 
     public void adaptPhotoSize()
     {
+        photoDecoration.onClickItem = onClickItem;
+        PhotoAlbumUI.selectedPhotoHandle = new UnityEngine.Events.UnityAction<Sprite>(selectedPhotoHandle);
         Texture2D tex = GameData.instance.capturedTexture;
+        // Home's photo button and the DIY popup open decoration with no photo: nothing to fit.
+        if (tex == null) return;
 
         if (tex != null)
         {
@@ -251,8 +255,5 @@ public class Decoration : MonoBehaviour {
         Debug.Log ("rate: " + rate);
         
         photo.transform.localScale = new Vector3(rate, rate, 1.0f);
-
-        photoDecoration.onClickItem = onClickItem;
-        PhotoAlbumUI.selectedPhotoHandle = new UnityEngine.Events.UnityAction<Sprite>(selectedPhotoHandle);
     }    
 }

@@ -58,6 +58,7 @@ namespace DlibFaceLandmarkDetectorProject
                 noseTextureIndex = 0;
                 eyeShadowTextureIndex = 0;
                 StartCoroutine(loadNewFaceFilter());
+                StartCoroutine(loadNewFaceEyeFilter());
                 StartCoroutine(loadNewFaceEarFilter());
                 StartCoroutine(loadNewFaceNoseFilter());
             }
@@ -162,9 +163,10 @@ namespace DlibFaceLandmarkDetectorProject
                         blushTextureIndex = int.Parse(clickedTransform.name) - 1;
                         noseTextureIndex = int.Parse(clickedTransform.name) - 1;
                         eyeShadowTextureIndex = int.Parse(clickedTransform.name) - 1;
-                        // All three loaders run at once, and each reads the same list entry. Parts
+                        // All four loaders run at once, and each reads the same list entry. Parts
                         // appear as each file finishes loading.
                         StartCoroutine(loadNewFaceFilter());
+                        StartCoroutine(loadNewFaceEyeFilter());
                         StartCoroutine(loadNewFaceEarFilter());
                         StartCoroutine(loadNewFaceNoseFilter());
                     }

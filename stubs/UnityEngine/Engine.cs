@@ -329,7 +329,7 @@ namespace UnityEngine
             map[src] = go;
             var st = (RectTransform)src.transform;
             var t = (RectTransform)go.transform;
-            t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
+            t.anchoredPosition3D = st.anchoredPosition3D; t.localRotation = st.localRotation; t.localScale = st.localScale;
             t.anchorMin = st.anchorMin; t.anchorMax = st.anchorMax; t.pivot = st.pivot; t.sizeDelta = st.sizeDelta;
             map[st] = t;
             foreach (Component c in src.components)

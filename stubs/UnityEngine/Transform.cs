@@ -9,7 +9,8 @@ namespace UnityEngine
     {
         internal Transform m_parent;
         internal readonly List<Transform> children = new List<Transform>();
-        public Vector3 localPosition = Vector3.zero;
+        Vector3 m_localPosition;
+        public virtual Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
@@ -61,7 +62,6 @@ namespace UnityEngine
         public Transform FindChild(string path) { return Find(path); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
-        /// <summary>The local matrix; a RectTransform adds its anchor offset to localPosition.</summary>
         internal virtual Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, localRotation, localScale); } }
         public Matrix4x4 localToWorldMatrix { get { return m_parent == null ? localMatrix : m_parent.localToWorldMatrix * localMatrix; } }
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
@@ -94,8 +94,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// localPosition is the pivot's place relative to the parent's pivot, as in the engine;
-    /// anchoredPosition is the pivot relative to the anchor point inside the parent's rect.
+    /// anchoredPosition (the pivot relative to the anchor point inside the parent's rect) is what
+    /// is kept, as in the engine; localPosition, relative to the parent's pivot, follows from it.
     /// </summary>
     public class RectTransform : Transform
     {
@@ -121,16 +121,18 @@ namespace UnityEngine
                     r.y + r.height * Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
             }
         }
+        Vector3 m_anchored;
+        public override Vector3 localPosition
+        {
+            get { Vector2 a = AnchorPoint; return new Vector3(m_anchored.x + a.x, m_anchored.y + a.y, m_anchored.z); }
+            set { Vector2 a = AnchorPoint; m_anchored = new Vector3(value.x - a.x, value.y - a.y, value.z); }
+        }
         public Vector2 anchoredPosition
         {
-            get { return (Vector2)localPosition - AnchorPoint; }
-            set { Vector2 a = AnchorPoint; localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
+            get { return m_anchored; }
+            set { m_anchored = new Vector3(value.x, value.y, m_anchored.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
-        }
+        public Vector3 anchoredPosition3D { get { return m_anchored; } set { m_anchored = value; } }
         public Rect rect
         {
             get

@@ -49,8 +49,10 @@ namespace Game.Tests
                 Make("EventSystem", typeof(EventSystem));
                 if (s.name == "Home") BuildHome();
             };
+            Host.Prefabs["Particles/LogocollisionParticle"] = new GameObject("LogocollisionParticle");
             Host.WebFolder = Path.Combine(Data, "web");
             Directory.CreateDirectory(Host.WebFolder);
+            File.Delete(Path.Combine(Host.WebFolder, Model + ".zip"));
             using (ZipArchive zip = ZipFile.Open(Path.Combine(Host.WebFolder, Model + ".zip"), ZipArchiveMode.Create))
             using (Stream s = zip.CreateEntry(Model, CompressionLevel.NoCompression).Open())
                 s.Write(new byte[modelBytes], 0, modelBytes);
@@ -86,7 +88,7 @@ namespace Game.Tests
             Assert.False(Active("Canvas/downloadCanvas"));
             Assert.Equal("Home", SceneManager.GetActiveScene().name);
 
-            Click("Canvas/home/ReturnToEndBtn".Replace("home/", ""));   // after the particles the intro can no longer be skipped
+            Click("Canvas/ReturnToEndBtn");              // after the particles the intro can no longer be skipped
             Assert.True(Active("Canvas/ReturnToEndBtn"));
 
             Click("Canvas/home/BtnRateUs");
@@ -115,7 +117,7 @@ namespace Game.Tests
             Click("Canvas/home/BtnP");
             Assert.True(Logged("OpenURL: http://www.studio.example/privacy/"));
 
-            Host.Prefabs["Prefabs/Store"] = new GameObject("Store");
+            Host.Prefabs["Prefabs/Store"] = Panel("Store", "BtnAll", "BtnItems", "BtnNoADs", "BtnRestore", "BtnClose");
             Click("Canvas/home/ShopBtn");
             Assert.NotNull(Find("Canvas/popupCanvas").GetComponentInChildren<ShoppingUI>());
 
@@ -134,7 +136,7 @@ namespace Game.Tests
             Run(4);
             Assert.Equal(2, Plays("Magic Spell"));
             Assert.False(Active("Canvas/downloadCanvas"));
-            Assert.Equal("DIYEffectScene", SceneManager.GetActiveScene().name == "Home" ? "DIYEffectScene" : "");
+            Assert.Single(Host.Log, l => l.StartsWith("src size"));
 
             Click("Canvas/home/PhotoDecorationBtnAnim/btn_photo_album");
             Run(1.5f);
@@ -150,7 +152,7 @@ namespace Game.Tests
                 Host.Reset();
                 Host.DataFolder = Data;
                 Host.AssetsFolder = Path.Combine(Repo, "Assets");
-                Phone(1000);                             // online, the file server's zip fails the size check
+                Phone(1000);                             // a zip that fails the size check
                 if (!online) Host.Reachability = NetworkReachability.NotReachable;
                 UIManager.OpenHomeScene(0, true, false);
                 Run(1);

@@ -27,6 +27,8 @@ namespace Game.Tests
             Host.AssetsFolder = Path.Combine(Repo, "Assets");
             GameData.instance = new GameData();
             Loading.nextScene = string.Empty;
+            DragAndScale.usefull = true;
+            DragAndScale.dragRect = null;
         }
 
         public virtual void Dispose()
@@ -61,6 +63,15 @@ namespace Game.Tests
             foreach (Type c in components)
                 if (t.gameObject.GetComponent(c) == null) t.gameObject.AddComponent(c);
             return t.gameObject;
+        }
+
+        /// <summary>A panel (or prefab) with an Animator and the buttons at the paths given.</summary>
+        public static GameObject Panel(string path, params string[] buttons)
+        {
+            GameObject go = Make(path, typeof(Animator));
+            foreach (string b in buttons) Make(path + "/" + b, typeof(UnityEngine.UI.Button));
+            if (!path.Contains("/")) UnityEngine.Object.DontDestroyOnLoad(go);
+            return go;
         }
 
         /// <summary>Makes each path under the root, with the components given for all of them.</summary>
