@@ -11,16 +11,12 @@ using StbImageWriteSharp;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
 
     /// <summary>Pixels are kept bottom row first, index y * width + x, as in the engine.</summary>
@@ -60,7 +56,6 @@ namespace UnityEngine
             return pixels[y * width + x];
         }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -142,22 +137,6 @@ namespace UnityEngine
             buffer = new Texture2D(width, height);
         }
         public bool Create() { return true; }
-        public void Release() { }
-        public static RenderTexture GetTemporary(int w, int h, int depth = 0) { return new RenderTexture(w, h, depth); }
-        public static void ReleaseTemporary(RenderTexture rt) { }
-    }
-
-    public static class Graphics
-    {
-        /// <summary>Copies a texture into a render texture, scaled to its size.</summary>
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            var src = source as Texture2D ?? (source is RenderTexture ? ((RenderTexture)source).buffer : null);
-            if (src == null || dest == null) return;
-            for (int y = 0; y < dest.height; y++)
-                for (int x = 0; x < dest.width; x++)
-                    dest.buffer.pixels[y * dest.width + x] = src.GetPixel(x * src.width / dest.width, y * src.height / dest.height);
-        }
     }
 
     public struct Bounds
@@ -175,7 +154,6 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Bounds bounds { get { return new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 
         /// <summary>pivot is given normalised and kept in pixels, as the engine reports it.</summary>
@@ -195,12 +173,8 @@ namespace UnityEngine
         public Shader shader;
         public Texture mainTexture;
         public Color color = Color.white;
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
-        public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; else textures[prop] = t; }
-        public Texture GetTexture(string prop) { Texture t; return prop == "_MainTex" ? mainTexture : textures.TryGetValue(prop, out t) ? t : null; }
-        public void SetColor(string prop, Color c) { color = c; }
     }
 
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, Points = 5 }
@@ -211,8 +185,6 @@ namespace UnityEngine
         readonly List<int[]> submeshes = new List<int[]> { new int[0] };
         public Vector2[] uv = new Vector2[0];
         public Vector2[] uv2 = new Vector2[0];
-        public Vector3[] normals = new Vector3[0];
-        public Color[] colors = new Color[0];
         public Bounds bounds;
 
         public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
@@ -233,7 +205,6 @@ namespace UnityEngine
             subMeshCount = Math.Max(subMeshCount, submesh + 1);
             submeshes[submesh] = (int[])indices.Clone();
         }
-        public void SetTriangles(int[] indices, int submesh) { SetIndices(indices, MeshTopology.Triangles, submesh); }
         public void Clear() { m_vertices = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; triangles = new int[0]; }
         public void RecalculateBounds()
         {
@@ -246,14 +217,11 @@ namespace UnityEngine
             }
             bounds = new Bounds((min + max) / 2, max - min);
         }
-        public void RecalculateNormals() { normals = m_vertices.Select(v => Vector3.forward * -1).ToArray(); }
-        public void MarkDynamic() { }
     }
 
     public class MeshFilter : Component
     {
         Mesh m_mesh;
-        public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
         public Mesh mesh { get { if (m_mesh == null) m_mesh = new Mesh(); return m_mesh; } set { m_mesh = value; } }
     }
 
@@ -261,12 +229,9 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         Material m_material;
         public Material material { get { if (m_material == null) m_material = new Material((Shader)null); return m_material; } set { m_material = value; } }
-        public Material sharedMaterial { get { return m_material; } set { m_material = value; } }
         public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public class MeshRenderer : Renderer { }
 
@@ -274,7 +239,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public Vector2 size { get { return sprite == null ? Vector2.zero : new Vector2(sprite.rect.width / sprite.pixelsPerUnit, sprite.rect.height / sprite.pixelsPerUnit); } }
         public Bounds bounds
         {
@@ -293,8 +257,6 @@ namespace UnityEngine
         public Sprite sprite;
         public Material[] maskMaterials = new Material[1];
         public Rect maskSize;
-        public bool isCustomRangeActive;
-        public int frontSortingOrder, backSortingOrder;
     }
 
     public class Collider2D : Behaviour { }
@@ -304,20 +266,13 @@ namespace UnityEngine
         public Vector2 offset;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     /// <summary>An orthographic camera looking down +z; it renders nothing.</summary>
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
         public bool orthographic = true;
-        public float fieldOfView = 60;
         public float depth;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public RenderTexture targetTexture;
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -334,7 +289,6 @@ namespace UnityEngine
         }
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
@@ -352,15 +306,10 @@ namespace UnityEngine
         public void Render() { }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public float planeDistance = 100;
         public int sortingOrder;
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public float scaleFactor = 1;
     }
 
     public class CanvasGroup : Behaviour
@@ -370,18 +319,12 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 
-    /// <summary>Plays no animation: it remembers the triggers and parameters it is given.</summary>
+
     public class Animator : Behaviour
     {
         public readonly List<string> triggers = new List<string>();
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1;
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         public void Play(string stateName) { triggers.Add(stateName); }
     }
 
@@ -413,10 +356,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
         public float volume = 1;
-        public float pitch = 1;
         bool playing;
         float startedAt;
 
@@ -431,7 +371,6 @@ namespace UnityEngine
         }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = clip != null; }
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
         {
             if (c != null) Host.Played.Add(c.name);

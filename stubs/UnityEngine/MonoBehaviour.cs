@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
@@ -20,12 +19,6 @@ namespace UnityEngine
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
-    }
-    public class WaitUntil : CustomYieldInstruction
-    {
-        Func<bool> f;
-        public WaitUntil(Func<bool> f) { this.f = f; }
-        public override bool keepWaiting { get { return !f(); } }
     }
 
     public class Coroutine : YieldInstruction
@@ -62,20 +55,12 @@ namespace UnityEngine
             co.methodName = methodName;
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-        public void StopCoroutine(string methodName) { foreach (var co in coroutines) if (co.methodName == methodName) co.done = true; }
-        public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; }
 
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, time = Time.time + time });
         }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
-        }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
     }
 }

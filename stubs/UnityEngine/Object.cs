@@ -117,8 +117,6 @@ namespace UnityEngine
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            foreach (var req in type.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>())
-                if (GetComponent(req.type) == null) AddComponent(req.type);
             if (c is MonoBehaviour && activeInHierarchy) Engine.Awaken((MonoBehaviour)c);
             return c;
         }
@@ -134,7 +132,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         /// <summary>Calls every method of that name on the object's scripts, private ones too.</summary>
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -179,18 +176,8 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public Type type;
-        public RequireComponent(Type type) { this.type = type; }
-    }
     public class ExecuteInEditMode : Attribute { }
     public class SerializeField : Attribute { }
-    public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    public class HideInInspector : Attribute { }
 
     public class Component : Object
     {
@@ -215,16 +202,6 @@ namespace UnityEngine
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform c in t.children.ToArray()) Collect(c, list, includeInactive);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
         public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
     }
 

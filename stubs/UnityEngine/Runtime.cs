@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float timeScale = 1;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         internal static void Reset() { time = 0; frameCount = 0; deltaTime = 1f / 30; timeScale = 1; }
         internal static void Advance() { time += deltaTime; frameCount++; }
     }
@@ -30,8 +28,6 @@ namespace UnityEngine
         public static int sleepTimeout;
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; }
-
     public enum KeyCode { None = 0, Escape = 27, Space = 32 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -39,7 +35,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -81,8 +76,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         public static void Log(object message)
@@ -91,9 +84,7 @@ namespace UnityEngine
             Host.Log.Add(line);
             if (Host.Echo) Console.WriteLine("[" + Time.time.ToString("F2") + " s] " + line);
         }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log("Error: " + message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogException(Exception e) { Log("Exception: " + e); }
     }
 
@@ -101,12 +92,8 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static string persistentDataPath { get { return Host.DataFolder; } }
-        public static string dataPath { get { return Host.AssetsFolder; } }
         public static string streamingAssetsPath { get { return Host.AssetsFolder + "/StreamingAssets"; } }
-        public static string temporaryCachePath { get { return Host.DataFolder + "/cache"; } }
         public static NetworkReachability internetReachability { get { return Host.Reachability; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
         public static int targetFrameRate = -1;
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         public static void Quit() { Debug.Log("Application.Quit"); }
@@ -147,29 +134,14 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            string v; float r;
-            return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : defaultValue;
-        }
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
-    }
-
-    public class TextAsset : Object
-    {
-        public string text;
-        public byte[] bytes;
     }
 
     /// <summary>
-    /// Reads Assets/Resources: PNG/JPG as Texture2D or Sprite, WAV as AudioClip, .mat as Material,
-    /// text as TextAsset; prefabs come from Host.Prefabs. A missing asset is null.
+    /// Reads Assets/Resources: PNG/JPG as Texture2D or Sprite, WAV as AudioClip, .mat as Material;
+    /// prefabs come from Host.Prefabs. A missing asset is null.
     /// </summary>
     public static class Resources
     {
@@ -211,8 +183,6 @@ namespace UnityEngine
             }
             else if (ext == ".wav" && type.IsAssignableFrom(typeof(AudioClip))) asset = AudioClip.FromWav(File.ReadAllBytes(file));
             else if (ext == ".mat" && type.IsAssignableFrom(typeof(Material))) asset = new Material((Shader)null);
-            else if (type.IsAssignableFrom(typeof(TextAsset)) && ext != ".wav" && ext != ".mat")
-                asset = new TextAsset { text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
             if (asset == null) return null;
             asset.name = name;
             cache[key] = asset;

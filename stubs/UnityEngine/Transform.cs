@@ -40,11 +40,6 @@ namespace UnityEngine
         }
         static float NZ(float f) { return f == 0 ? 1 : f; }
 
-        public void SetAsLastSibling() { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Insert(0, this); } }
-        public void SetSiblingIndex(int i) { if (m_parent != null) { m_parent.children.Remove(this); m_parent.children.Insert(Mathf.Clamp(i, 0, m_parent.children.Count), this); } }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
-
         /// <summary>A child path such as "a/b/c"; inactive children are found too.</summary>
         public Transform Find(string path)
         {
@@ -59,8 +54,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
         internal virtual Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, localRotation, localScale); } }
         public Matrix4x4 localToWorldMatrix { get { return m_parent == null ? localMatrix : m_parent.localToWorldMatrix * localMatrix; } }
@@ -85,10 +78,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
         public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
-        public Vector3 TransformDirection(Vector3 v) { return rotation * v; }
-        public void Translate(Vector3 v) { localPosition += v; }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
     }
@@ -143,13 +133,6 @@ namespace UnityEngine
                 return new Rect(-pivot.x * w, -pivot.y * h, w, h);
             }
         }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Rect p = ParentRect;
-            if (axis == Axis.Horizontal) sizeDelta.x = size - p.width * (anchorMax.x - anchorMin.x);
-            else sizeDelta.y = size - p.height * (anchorMax.y - anchorMin.y);
-        }
-        public enum Axis { Horizontal, Vertical }
 
         /// <summary>Bottom-left, top-left, top-right, bottom-right, in world space.</summary>
         public void GetWorldCorners(Vector3[] corners)

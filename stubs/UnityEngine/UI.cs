@@ -52,9 +52,6 @@ namespace UnityEngine.EventSystems
         public int pointerId;
     }
     public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -68,7 +65,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -81,7 +77,6 @@ namespace UnityEngine.UI
         public Sprite overrideSprite;
         public float fillAmount = 1;
         public Type type;
-        public bool preserveAspect;
         public Material material;
         /// <summary>Sizes the rect to the sprite's pixels.</summary>
         public void SetNativeSize()
@@ -91,21 +86,14 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-    }
-
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable
@@ -119,7 +107,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group;
-        public Graphic graphic;
         bool m_isOn;
         /// <summary>Setting a new value raises onValueChanged; in a group, it turns the others off.</summary>
         public bool isOn
@@ -139,25 +126,13 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
     }
 
     public class ScrollRect : UIBehaviour
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true, vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public Vector2 velocity;
-        Vector2 m_position;
-        public Vector2 normalizedPosition
-        {
-            get { return m_position; }
-            set { m_position = value; onValueChanged.Invoke(value); }
-        }
-        public float horizontalNormalizedPosition { get { return m_position.x; } set { normalizedPosition = new Vector2(value, m_position.y); } }
-        public float verticalNormalizedPosition { get { return m_position.y; } set { normalizedPosition = new Vector2(m_position.x, value); } }
     }
 
     public class Scrollbar : Selectable
@@ -185,6 +160,5 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution = new Vector2(800, 600);
-        public float matchWidthOrHeight;
     }
 }
