@@ -141,6 +141,7 @@ namespace Game.Tests
             Assert.Equal(2, Get<CenterView>(Ui + "CenterViewPanel").currentPage);
             Assert.Equal(-200f, GridX, 2);
             Assert.True(Get<Toggle>(Thumb(2)).isOn);
+            Assert.Equal(2, GameData.supriseEditIndex);
         }
 
         [Fact]
