@@ -47,7 +47,6 @@ namespace UnityEngine
         {
             Engine.inFrame = true;
             Time.Advance();
-            Input.BeginFrame();
             foreach (MonoBehaviour mb in Engine.Behaviours())
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled) Engine.Begin(mb);
             foreach (MonoBehaviour mb in Engine.Behaviours())
@@ -58,8 +57,6 @@ namespace UnityEngine
                 if (!inv.owner.destroyed) Engine.CallMessage(inv.owner, inv.method);
             }
             Engine.RunCoroutines(false);
-            foreach (MonoBehaviour mb in Engine.Behaviours())
-                if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Engine.CallMessage(mb, "LateUpdate");
             Engine.RunCoroutines(true);
             foreach (var d in Engine.destroyQueue.Where(d => d.Key <= Time.time).ToArray())
             {
@@ -291,8 +288,7 @@ namespace UnityEngine
         {
             GameObject src = original is Component ? ((Component)original).gameObject : (GameObject)original;
             var map = new Dictionary<Object, Object>();
-            var created = new List<GameObject>();
-            GameObject copy = CopyTree(src, map, created);
+            GameObject copy = CopyTree(src, map);
             foreach (var pair in map)
             {
                 if (!(pair.Value is Component) || pair.Value is Transform) continue;
@@ -320,7 +316,7 @@ namespace UnityEngine
                 if (t.gameObject.m_active) Wake(t.gameObject);
         }
 
-        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map, List<GameObject> created)
+        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {
             var go = new GameObject(src.name);
             go.tag = src.tag;
@@ -344,11 +340,10 @@ namespace UnityEngine
             }
             foreach (Transform child in src.transform.children)
             {
-                GameObject cgo = CopyTree(child.gameObject, map, created);
+                GameObject cgo = CopyTree(child.gameObject, map);
                 cgo.transform.m_parent = t;
                 t.children.Add(cgo.transform);
             }
-            created.Add(go);
             return go;
         }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
         internal bool endOfFrame;
         internal int frame;
         internal bool done;
-        internal string methodName;
     }
 
     public class MonoBehaviour : Behaviour
@@ -51,9 +50,7 @@ namespace UnityEngine
         {
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? new object[0] : new object[] { value });
-            Coroutine co = StartCoroutine(routine);
-            co.methodName = methodName;
-            return co;
+            return StartCoroutine(routine);
         }
 
         public void Invoke(string methodName, float time)

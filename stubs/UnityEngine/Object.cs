@@ -60,8 +60,6 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public struct Scene
     {
         internal int handle;
@@ -134,7 +132,7 @@ namespace UnityEngine
 
 
         /// <summary>Calls every method of that name on the object's scripts, private ones too.</summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             bool found = false;
             foreach (Component c in components.ToArray())
@@ -146,10 +144,9 @@ namespace UnityEngine
                 var ps = m.GetParameters();
                 Engine.Call(c, m, ps.Length == 0 ? new object[0] : new object[] { value });
             }
-            if (!found && options == SendMessageOptions.RequireReceiver)
+            if (!found)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         /// <summary>By name, or by a path from a root such as "Canvas/Particles"; active objects only.</summary>
         public static GameObject Find(string name)
@@ -202,7 +199,6 @@ namespace UnityEngine
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform c in t.children.ToArray()) Collect(c, list, includeInactive);
         }
-        public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

@@ -56,7 +56,6 @@ namespace UnityEngine
             mousePosition = Vector3.zero; acceleration = Vector3.zero;
             touchSupported = false; multiTouchEnabled = false;
         }
-        internal static void BeginFrame() { }
         internal static void EndFrame()
         {
             Array.Copy(buttons, previous, 3);
@@ -126,13 +125,11 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Values[key] = value;
-            Save();
-        }
-        public static void Save()
-        {
             Directory.CreateDirectory(Host.DataFolder);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
+        /// <summary>Every change is written when it is made, so there is nothing left to write.</summary>
+        public static void Save() { }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, out r) ? r : defaultValue; }

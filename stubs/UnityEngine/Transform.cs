@@ -55,7 +55,7 @@ namespace UnityEngine
             return t;
         }
 
-        internal virtual Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, localRotation, localScale); } }
+        internal Matrix4x4 localMatrix { get { return Matrix4x4.TRS(localPosition, localRotation, localScale); } }
         public Matrix4x4 localToWorldMatrix { get { return m_parent == null ? localMatrix : m_parent.localToWorldMatrix * localMatrix; } }
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
