@@ -31,13 +31,6 @@ namespace Game.Tests
             return path;
         }
 
-        static Texture2D Jpg(string path)
-        {
-            var t = new Texture2D(2, 2);
-            t.LoadImage(File.ReadAllBytes(path));
-            return t;
-        }
-
         /// <summary>A saved user face of the mask type, its images size x size.</summary>
         static void UserFace(int type, int size)
         {
@@ -198,7 +191,7 @@ namespace Game.Tests
             Run(1);
             Assert.True(Find(V + "/CountDownCommon").activeSelf);
             Run(3.2f);
-            Texture2D jpg = Jpg(Assert.Single(GameData.instance.listAllPhoto()));
+            Texture2D jpg = ReadImage(Assert.Single(GameData.instance.listAllPhoto()));
             Assert.Equal((120, 180), (jpg.width, jpg.height));
             Assert.Equal(120, GameData.instance.capturedTexture.width);
             Assert.True(Logged("Scene loaded: PhotoDecoration") && !GameData.instance.isCapturedVideo);
@@ -221,7 +214,7 @@ namespace Game.Tests
             int n = Directory.GetFiles(dir).Length;
             Assert.InRange(n, 12, 18);
             Assert.All(Enumerable.Range(0, n), i => Assert.True(File.Exists(dir + i + ".jpg")));
-            Texture2D first = Jpg(dir + "0.jpg");
+            Texture2D first = ReadImage(dir + "0.jpg");
             Assert.Equal((120, 160), (first.width, first.height));
             Assert.True(Logged("Scene loaded: PhotoDecoration") && GameData.instance.isCapturedVideo);
         }
@@ -275,7 +268,7 @@ namespace Game.Tests
             Click(V + "/box/btn_camera");
             Run(4.2f);
             Assert.Equal(new[] { "Flash: off", "Flash: on", "Flash: off" }, Host.Log.Where(l => l.StartsWith("Flash")));
-            Texture2D jpg = Jpg(Assert.Single(GameData.instance.listAllPhoto()));
+            Texture2D jpg = ReadImage(Assert.Single(GameData.instance.listAllPhoto()));
             Assert.Equal((270, 480), (jpg.width, jpg.height));
         }
 

@@ -118,8 +118,7 @@ namespace Game.Tests
 
             Click("Canvas/UI/SaveBtn");
             Run(1.5f);
-            Texture2D saved = new Texture2D(2, 2);
-            saved.LoadImage(File.ReadAllBytes(Path.Combine(Data, "Album", "CrazyAnimalSelfie", "IMG_0001.jpg")));
+            Texture2D saved = ReadImage(Path.Combine(Data, "Album", "CrazyAnimalSelfie", "IMG_0001.jpg"));
             Assert.Equal(1036, saved.width);                       // the area between the markers
             Assert.True(Logged("Alert: Photo saved in album."));
             Assert.True(Logged("Scene loaded: SupriseScene") && UIManager.openSupriseSceneWithNotice);

@@ -105,7 +105,6 @@ namespace Game.Tests
 
         static string[] Added(string part, string name) { return Find(P + part).GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == name).Select(r => r.sprite.name).ToArray(); }
 
-        static Texture2D Png(string f) { var t = new Texture2D(2, 2); t.LoadImage(File.ReadAllBytes(f)); return t; }
 
         [Fact]
         public void NewFaceIsChosenPaintedSavedAndWornByTheCamera()
@@ -174,7 +173,7 @@ namespace Game.Tests
             Run(0.5f);
             NewFacePath face = GameData.instance.listAllNewFace().Single();
             Assert.Equal(2, face.typeIndex);
-            Assert.Equal(new[] { 512, 512, 256, 256, 128 }, new[] { face.face, face.ear, face.nose, face.eye, face.faceIcon }.Select(f => Png(f).height));
+            Assert.Equal(new[] { 512, 512, 256, 256, 128 }, new[] { face.face, face.ear, face.nose, face.eye, face.faceIcon }.Select(f => ReadImage(f).height));
             Assert.Equal("DIYEffectScene", SceneManager.GetActiveScene().name);
             Run(1);
             Assert.Equal(new Vector2(256, 92), Get<SpriteRenderer>("Head").sprite.pivot);

@@ -244,8 +244,7 @@ namespace Game.Tests
             headObj.transform.localPosition = new Vector3(-1, 0, 0); // the player moves the head
             Get<SupriseEditUI>("Canvas/SupriseEditUI").OnOkBtn();
             Run(5.5f);
-            var card = new Texture2D(2, 2);
-            card.LoadImage(File.ReadAllBytes(GameData.instance.getSuprisePhotoSavePath(2)));
+            var card = ReadImage(GameData.instance.getSuprisePhotoSavePath(2));
             Assert.Equal(864, card.width); // the frame's area: 4.5 x 6 units at 192 px a unit
             Assert.Equal(1152, card.height);
             SupriseEffectInfo info = GameData.instance.getSupriseEffectInfo(2);

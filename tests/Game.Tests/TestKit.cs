@@ -96,6 +96,14 @@ namespace Game.Tests
             return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
         }
 
+        /// <summary>An image file (PNG or JPG) read back as a texture.</summary>
+        public static Texture2D ReadImage(string path)
+        {
+            var t = new Texture2D(2, 2);
+            t.LoadImage(File.ReadAllBytes(path));
+            return t;
+        }
+
         public static void Click(string path) { Get<Button>(path).onClick.Invoke(); }
 
         public static void Run(float seconds) { Host.Run(seconds); }
