@@ -42,7 +42,7 @@ namespace UnityEngine
             if (Resetting != null) Resetting();
         }
 
-        /// <summary>One frame: Start, Update, invokes, coroutines, end of frame, destroys, loads.</summary>
+        /// <summary>One frame: Start, Update, invokes, coroutines, layout, end of frame, destroys, loads.</summary>
         public static void Frame()
         {
             Engine.inFrame = true;
@@ -57,6 +57,8 @@ namespace UnityEngine
                 if (!inv.owner.destroyed) Engine.CallMessage(inv.owner, inv.method);
             }
             Engine.RunCoroutines(false);
+            foreach (MonoBehaviour mb in Engine.Behaviours())
+                if (mb is UI.GridLayoutGroup && mb.isActiveAndEnabled) ((UI.GridLayoutGroup)mb).SetLayout();
             Engine.RunCoroutines(true);
             foreach (var d in Engine.destroyQueue.Where(d => d.Key <= Time.time).ToArray())
             {

@@ -155,6 +155,27 @@ namespace UnityEngine.UI
     {
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing = Vector2.zero;
+
+        /// <summary>
+        /// The engine's layout pass: from the upper left, each active child is sized to the cell
+        /// and put in its cell, row by row, as many cells a row as the rect's width holds.
+        /// </summary>
+        internal void SetLayout()
+        {
+            RectTransform rt = (RectTransform)transform;
+            float width = rt.rect.width - padding.left - padding.right;
+            int columns = Mathf.Max(1, Mathf.FloorToInt((width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+            int i = 0;
+            foreach (RectTransform child in rt)
+            {
+                if (!child.gameObject.activeSelf) continue;
+                child.anchorMin = child.anchorMax = new Vector2(0, 1);
+                child.sizeDelta = cellSize;
+                child.anchoredPosition = new Vector2(padding.left + (cellSize.x + spacing.x) * (i % columns) + cellSize.x * child.pivot.x,
+                    -padding.top - (cellSize.y + spacing.y) * (i / columns) - cellSize.y * (1 - child.pivot.y));
+                i++;
+            }
+        }
     }
 
     public class CanvasScaler : UIBehaviour

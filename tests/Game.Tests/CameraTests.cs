@@ -107,7 +107,7 @@ namespace Game.Tests
             scene.headSpriteObj = Make("Head", typeof(SpriteRenderer));
             scene.noseSpriteObj = Make("NoseSprite", typeof(SpriteRenderer));
             scene.photoTakingOfDIYView = v;
-            Run(1.5f);
+            Run(2.5f); // the item bar has slid in
         }
 
         /// <summary>A Toggle wired to the view's handler, as the scene wires its tabs, switched on.</summary>
