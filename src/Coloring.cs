@@ -33,6 +33,8 @@ public class Coloring : MonoBehaviour
             painter.Init();
             m_isEraser = painter.isErase;
         }
+        // The other tools' clicks stop drawing; NewFacePattern hands on the colour picks.
+        faceFilterUI.onClickItem += (item, type, index, canUse) => { if (type != FilterItemType.eColor) onClickItem(item, type, index); };
     }
 
     Color32[] color = new Color32[] {new Color32(254, 133, 190, 255), new Color32(204, 187, 231, 255), new Color32(252, 163,97, 255), new Color32(168, 224, 167, 255), 

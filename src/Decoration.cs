@@ -167,7 +167,6 @@ public class Decoration : MonoBehaviour {
 		case ItemType.eDecorationPaper: {
 			DragAndScale.usefull = false;
 			string imgPath = "Decoration/Picture";
-			doodleObj.GetComponent<Doodle>().onClickItem(transform, itemType, itemIndex);
 			break;
 		}
 		case ItemType.eDecorationText: {
@@ -226,6 +225,9 @@ public class Decoration : MonoBehaviour {
 		photo.transform.localRotation = quaternion;
 		
 		photo.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+		// The picked photo replaces a clip too: its frames stop coming.
+		GameData.instance.isCapturedVideo = false;
+		StopAllCoroutines();
 	}
 
     public void adaptPhotoSize()

@@ -37,6 +37,9 @@ public class Doodle : MonoBehaviour
             // Eraser mode is copied once here. Later changes to painter.isErase are not picked up.
             m_isEraser = painter.isErase;
         }
+        // Every item click reaches onClickItem, so another item type stops drawing; added after
+        // Decoration's Start has set its own handler.
+        photoDecoration.onClickItem += onClickItem;
     }
 
     private Vector2 lastPos = Vector2.zero;

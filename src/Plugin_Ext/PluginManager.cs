@@ -806,8 +806,9 @@ namespace Plugin_Ext
                 if (m_permissiom == null)
                 {
                     m_permissiom = new RuntimePermissionScript();
-                    m_permissiom.setGameObjectName(gameObject.name);
                 }
+                // The phone keeps one callback name, which Home points at its own canvas.
+                m_permissiom.setGameObjectName(gameObject.name);
                 return m_permissiom;
             }
         }

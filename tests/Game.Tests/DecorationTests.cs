@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -28,7 +29,8 @@ namespace Game.Tests
             album.AddComponent<PhotoAlbumUI>();
             Make("LeftBottom").transform.position = new Vector3(-2.7f, -4.8f, 0);
             Make("RightTop").transform.position = new Vector3(2.7f, 4.8f, 0);
-            Make("Doodle", typeof(Doodle)).GetComponent<Doodle>().painter = Make("Doodle/Painter", typeof(RenderTexturePainter)).GetComponent<RenderTexturePainter>();
+            var doodle = Make("Doodle", typeof(Doodle)).GetComponent<Doodle>();
+            doodle.painter = Make("Doodle/Painter", typeof(RenderTexturePainter)).GetComponent<RenderTexturePainter>();
             Decoration deco = Make("Decoration", typeof(Decoration)).GetComponent<Decoration>();
             deco.photo = Make("Decoration/Photo", typeof(SpriteRenderer));
             deco.frame = Make("Decoration/Frame", typeof(SpriteRenderer));
@@ -36,6 +38,7 @@ namespace Game.Tests
             deco.doodleObj = Find("Doodle");
             deco.photoDecoration = Make("Canvas/UI", typeof(PhotoDecoration)).GetComponent<PhotoDecoration>();
             deco.photoDecoration.decorationRoot = deco.transform;
+            doodle.photoDecoration = deco.photoDecoration;
             return deco;
         }
 
@@ -66,13 +69,29 @@ namespace Game.Tests
             File.WriteAllBytes(path, new Texture2D(width, 8).EncodeToJPG());
         }
 
+        /// <summary>Home's photo button: Home asks for its permission, answered on its canvas, then decoration opens.</summary>
+        static Decoration FromHome()
+        {
+            UIManager.OpenHomeScene(0, true, false);
+            Run(0.1f);
+            Click("Canvas/home/PhotoDecorationBtnAnim/btn_photo_album");
+            Run(6.5f);
+            return Get<Decoration>("Decoration");
+        }
+
         [Fact]
         public void DecoratePhotoAndSaveIt()
         {
             Host.Platform = RuntimePlatform.Android;
-            GameData.instance.capturedTexture = new Texture2D(720, 1280);
-            Decoration deco = BuildScene();
-            Run(0.1f);
+            GameData.instance.capturedTexture = new Texture2D(720, 1280);   // the photo the camera took
+            SceneManager.sceneLoaded += (s, m) =>
+            {
+                if (s.name == "Loading") { LoadingScreen(); return; }
+                Make("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+                if (s.name == "Home") HomeTests.BuildHome();
+                if (s.name == "PhotoDecoration") BuildScene();
+            };
+            Decoration deco = FromHome();
             Assert.Equal(0.78125f, deco.photo.transform.localScale.x, 4);
 
             Transform bar = Find("Canvas/UI/ScrollRect/content").transform;
@@ -108,6 +127,12 @@ namespace Game.Tests
             Pointer(540, 960, false);
             Texture2D paint = Get<SpriteRenderer>("Doodle/Painter").sprite.texture;
             Assert.Equal(new Color32(1, 255, 75, 255), (Color32)paint.GetPixel(300, 500));
+            Pick("Sticker", "2");                                  // another item type ends the pen
+            Pointer(540, 960, true); Pointer(732, 960, true); Pointer(732, 960, false);
+            Assert.Equal(0, ((Color32)paint.GetPixel(400, 500)).a);
+            Pick("Pen", "3");
+            Pointer(732, 960, true); Pointer(732, 960, false);
+            Assert.Equal(255, ((Color32)paint.GetPixel(400, 500)).a);
             Pick("Pen", "0");
             Assert.Equal(0, ((Color32)paint.GetPixel(300, 500)).a);
 
@@ -122,12 +147,21 @@ namespace Game.Tests
             Assert.Equal(1036, saved.width);                       // the area between the markers
             Assert.True(Logged("Alert: Photo saved in album."));
             Assert.True(Logged("Scene loaded: SupriseScene") && UIManager.openSupriseSceneWithNotice);
+
+            // Home asks again on the way back; the next save still reaches PluginManager.
+            FromHome();
+            Click("Canvas/UI/SaveBtn");
+            Run(1.5f);
+            Assert.True(File.Exists(Path.Combine(Data, "Album", "CrazyAnimalSelfie", "IMG_0002.jpg")));
+            Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
         }
 
         [Fact]
         public void AlbumHandsAPickedPhotoToDecoration()
         {
             for (int i = 1; i <= 5; i++) WriteJpg(GameData.instance.getPhotoSaveDir() + "2024010100000" + i + ".jpg", 20 + i);
+            for (int i = 0; i < 5; i++) WriteJpg(GameData.instance.getVideoSaveDir() + i + ".jpg", 10);
+            GameData.instance.isCapturedVideo = true;                // a clip is being decorated
             GameData.instance.capturedTexture = new Texture2D(720, 1280);
             Decoration deco = BuildScene();
             Run(0.1f);
@@ -144,6 +178,7 @@ namespace Game.Tests
             Assert.True(Find("Canvas/UI/PhotoAlbum").activeSelf);
             Run(0.2f);
             Assert.False(Find("Canvas/UI/PhotoAlbum").activeSelf);
+            Assert.Equal(24, deco.photo.GetComponent<SpriteRenderer>().sprite.texture.width);   // the clip is gone
             Assert.True(DragAndScale.usefull);
 
             Click("Canvas/UI/AlbumBtn");

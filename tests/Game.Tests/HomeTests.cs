@@ -17,7 +17,7 @@ namespace Game.Tests
         const string Model = "shape_predictor_68_face_landmarks.dat";
 
         /// <summary>The Home scene as Awake looks it up; the download panel and dialogs start hidden.</summary>
-        static void BuildHome()
+        internal static void BuildHome()
         {
             GameObject root = new GameObject("Canvas");
             root.SetActive(false);

@@ -67,6 +67,7 @@ namespace Game.Tests
             ui.newFacePattern = painter;
             ui.photoAlbumObj = Find(A);
             painter.photoDecoration = ui;
+            foreach (Coloring c in Find("NewFace").GetComponentsInChildren<Coloring>()) c.faceFilterUI = ui;
         }
 
         void Set(string field, string path) { typeof(NewFacePattern).GetField(field).SetValue(painter, Find(path)); }
@@ -103,6 +104,8 @@ namespace Game.Tests
 
         static Color32 Paint(string part, int x, int y) { return Get<SpriteRenderer>(P + part + "/Mask/Canvas").sprite.texture.GetPixel(x, y); }
 
+        static int Painted() { return new[] { "EarFrame", "NoseFrame", "FaceFrame" }.Sum(f => Get<SpriteRenderer>(P + f + "/Mask/Canvas").sprite.texture.GetPixels32().Count(p => p.a > 0)); }
+
         static string[] Added(string part, string name) { return Find(P + part).GetComponentsInChildren<SpriteRenderer>().Where(r => r.name == name).Select(r => r.sprite.name).ToArray(); }
 
 
@@ -135,6 +138,7 @@ namespace Game.Tests
             Assert.Equal(new Color32(254, 133, 190, 255), Paint("FaceFrame", 300, 256));
             Assert.Equal(0, Paint("FaceFrame", 420, 256).a);
             Assert.Equal(new Color32(254, 133, 190, 255), Paint("NoseFrame", 150, 148));
+            int painted = Painted();
 
             // A pattern stamps every part at the tap, with the part's mask material.
             Pick("pattern", 1);
@@ -143,6 +147,7 @@ namespace Game.Tests
             var stamp = Find(P + "FaceFrame/Mask/Painting");
             Assert.Equal(new Vector3(0.5f, 0.5f, -1), stamp.transform.position);
             Assert.Equal("FaceMaskMat_2", stamp.GetComponent<SpriteRenderer>().material.name);
+            Assert.Equal(painted, Painted());                    // the other tools paint nothing
 
             // A photo from the album replaces the photo.
             File.WriteAllBytes(GameData.instance.getPhotoSaveDir() + "1.jpg", new Texture2D(40, 30).EncodeToJPG());
@@ -167,6 +172,11 @@ namespace Game.Tests
             }
             Input.SetTouches();
             Assert.Equal(1.2f, nose.transform.localScale.x, 3);
+            Mouse(0, 3, true); Mouse(0.5f, 3.5f, true); Mouse(0.5f, 3.5f, false);   // the sticker
+            Assert.Equal(painted, Painted());
+            Pick("color", 3);
+            Mouse(-1, -1, true); Mouse(1, -1, true); Mouse(1, -1, false);
+            Assert.True(Painted() > painted);
 
             // Saved for mask 2, parts at their frames' sizes; the camera wears it.
             Click(U + "/btn_save");

@@ -19,10 +19,7 @@ namespace Game.Tests
         {
             if (scene.name == "Loading")
             {
-                var go = new GameObject("Loading");
-                go.SetActive(false);
-                go.AddComponent<Loading>().loadingTips = go.AddComponent<Text>();
-                go.SetActive(true);
+                LoadingScreen();
                 return;
             }
             Make("Main Camera", typeof(Camera)).tag = "MainCamera";

@@ -104,6 +104,15 @@ namespace Game.Tests
             return t;
         }
 
+        /// <summary>The Loading scene's one object, with its tips.</summary>
+        public static void LoadingScreen()
+        {
+            var go = new GameObject("Loading");
+            go.SetActive(false);
+            go.AddComponent<Loading>().loadingTips = go.AddComponent<Text>();
+            go.SetActive(true);
+        }
+
         public static void Click(string path) { Get<Button>(path).onClick.Invoke(); }
 
         public static void Run(float seconds) { Host.Run(seconds); }
