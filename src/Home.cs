@@ -410,6 +410,12 @@ public class Home : MonoBehaviour, IPermissionInterface
         PluginManager.Instance.QuitGame();
     }
 
+    void OnDestroy()
+    {
+        // As the camera screen does: none of the intro's schedules runs in the next screen.
+        ScheduleManager.UnScheduleAll();
+    }
+
     public void onPermissionGranted(string requestCode)
     {
 		Debug.Log ("onPermissionGranted <--------");

@@ -22,6 +22,8 @@ using DG.Tweening;
     void Awake() {
     	// DragAndScale.dragRect is static, so each edit scene points it at its own DragRect here.
     	DragAndScale.dragRect = transform.Find("DragRect").GetComponent<RectTransform>();
+    	// The last capture, here or in the gallery, turned dragging off.
+    	DragAndScale.usefull = true;
     	Transform trans = transform.parent.Find("popupCanvas");
 
 

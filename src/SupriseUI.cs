@@ -149,6 +149,8 @@ public class SupriseUI : MonoBehaviour {
         // capture this screen's data.
         PluginManager.Instance.OnPermissionAction = null;
 		RuntimePermissionScript.getInstance ().setGameObjectName (PluginManager.Instance.name);
+        // As the camera screen does: none of this screen's schedules runs on its destroyed objects.
+        ScheduleManager.UnScheduleAll();
     }
 
 	/// <summary>
@@ -342,7 +344,8 @@ public class SupriseUI : MonoBehaviour {
 
 
 	public void OnEditBtn() {
-		if (GameData.instance.isSupriseUnlocked (GameData.instance.currentSurpriseFaceIndex)) {
+		if (GameData.instance.isSupriseUnlocked (GameData.supriseEditIndex)) {
+			UIManager.OpenSuprisePreviewScene(0);
 		}
 	}
 

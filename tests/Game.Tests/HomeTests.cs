@@ -145,6 +145,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LeavingHomeEndsItsIntro()
+        {
+            Phone(1000);
+            UIManager.OpenHomeScene(0, true, true);
+            Run(1);
+            Click("Canvas/home/FilterBtnAnim/btn_special effects");
+            Run(0.5f);
+            Assert.Equal("DIYEffectScene", SceneManager.GetActiveScene().name);
+            int played = Host.Played.Count, asked = Host.Log.Count(l => l.StartsWith("Permission"));
+            Run(14);
+            Assert.Equal(played, Host.Played.Count);               // no spell, no voice-over
+            Assert.Equal(asked, Host.Log.Count(l => l.StartsWith("Permission")));
+            Assert.Null(Find("LogocollisionParticle(Clone)"));
+            Assert.False(Logged("Ads: show 2720"));
+        }
+
+        [Fact]
         public void ModelNotFetchedShowsTheNoInternetDialogWhoseCloseQuits()
         {
             foreach (bool online in new[] { false, true })

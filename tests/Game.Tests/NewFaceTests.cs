@@ -89,13 +89,6 @@ namespace Game.Tests
             (d.photoTakingOfDIYView = Find("View")).AddComponent<TakingPhotoOfDiy>();
         }
 
-        static void Mouse(float x, float y, bool down)
-        {
-            Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-            Input.SetMouseButton(0, down);
-            Host.Frame();
-        }
-
         static void Tap(float x, float y) { Mouse(x, y, true); Mouse(x, y, false); }
 
         static void Tool(string tool) { Click(U + "/Tools/btn_" + tool); Run(0.1f); }

@@ -38,7 +38,7 @@ namespace Game.Tests
                 Make("Canvas", typeof(Canvas)).tag = "Canvas";
                 Make("Canvas/SupriseEditUI/DragRect");
                 var e = Make("Canvas/SupriseEditUI", typeof(SupriseEditUI)).GetComponent<SupriseEditUI>();
-                e.supriseEffectObj = Make("Card/Head", typeof(SpriteRenderer));
+                e.supriseEffectObj = Make("Card/Head", typeof(SpriteRenderer), typeof(DragAndScale));
                 e.frameObj = Make("Card/Frame", typeof(SpriteRenderer));
                 e.frameObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Suprise/SupriseFrame");
                 e.frameObj.transform.localPosition = new Vector3(0.5f, 0.5f, 0);
@@ -60,8 +60,9 @@ namespace Game.Tests
             Make("Canvas/popupCanvas2/RateUsView", typeof(Animator));
             MakeAll("Canvas/popupCanvas2/RateUsView", typeof(Button), "BtnClose", "BtnOk");
             Make(Ui + "CenterViewPanel", typeof(CenterView)).GetComponent<CenterView>().pageIndicator = Get<PageIndicator>(content);
-            MakeAll(Ui.TrimEnd('/'), typeof(Button), "Save", "Share");
+            MakeAll(Ui.TrimEnd('/'), typeof(Button), "Save", "Share", "Edit");
             var s = Make(Ui.TrimEnd('/'), typeof(SupriseUI)).GetComponent<SupriseUI>();
+            Get<Button>(Ui + "Edit").onClick.AddListener(s.OnEditBtn);
             s.savePhotoBtn = Get<Button>(Ui + "Save");
             s.saveAndSharePhotoBtn = Get<Button>(Ui + "Share");
             s.shareAndSavePanel = Make(Ui + "SharePanel").transform;
@@ -208,11 +209,18 @@ namespace Game.Tests
             Assert.True(Logged("Scene loaded: DIYEffectScene"));
         }
 
+        /// <summary>The player drags the card's head from one world point to another.</summary>
+        static void DragHead(float x0, float y0, float x1, float y1)
+        {
+            Mouse(x0, y0, true); Mouse(x1, y1, true); Mouse(x1, y1, false);
+        }
+
         [Fact]
         public void Job15_APickedPhotoBecomesTheHeadOfTheSavedCard()
         {
             Host.Platform = RuntimePlatform.Android;
-            GameData.supriseEditIndex = 2;
+            GameData.instance.unlockSuprise(2);
+            GameData.instance.unlockSuprise(3);
             string head = GameData.instance.getSupriseHeadSavePath(2);
             File.WriteAllBytes(head, new Texture2D(50, 50).EncodeToPNG());
             GameData.instance.setSupriseEffectInfo(new SupriseEffectInfo { customHeadPath = head, pos = new Vector3(0.5f, 1, 0),
@@ -220,8 +228,15 @@ namespace Game.Tests
             Host.PickedPhoto = Path.Combine(Data, "pick.png");
             File.WriteAllBytes(Host.PickedPhoto, new Texture2D(200, 300).EncodeToPNG());
             SceneManager.sceneLoaded += Build;
-            UIManager.OpenSuprisePreviewScene(0, true);
+            UIManager.OpenSupriseScene(0, true);
             Run(0.2f);
+            Get<Toggle>(Thumb(1)).isOn = true;                     // a locked card: Edit does nothing
+            Click(Ui + "Edit");
+            Run(0.2f);
+            Assert.False(Logged("Scene loaded: Loading"));
+            Get<Toggle>(Thumb(2)).isOn = true;
+            Click(Ui + "Edit");
+            Run(5.5f);                                             // through the loading screen
             Assert.Equal(450, Get<SpriteRenderer>("SuprisePreviewUI/Card/Effect").sprite.texture.width);
             Assert.True(Find("SuprisePreviewUI/Guide").activeSelf);
             Host.PointerOverUI = true;
@@ -238,7 +253,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(2, 2, 1), headObj.transform.localScale);
             Assert.Equal(30f, headObj.transform.localEulerAngles.z, 2);
 
-            headObj.transform.localPosition = new Vector3(-1, 0, 0); // the player moves the head
+            DragHead(0.5f, 1, -1, 0);
             Get<SupriseEditUI>("Canvas/SupriseEditUI").OnOkBtn();
             Run(5.5f);
             var card = ReadImage(GameData.instance.getSuprisePhotoSavePath(2));
@@ -250,6 +265,32 @@ namespace Game.Tests
             Assert.Equal(30f, info.rotate.z, 2);
             Assert.Equal(864, Get<SpriteRenderer>("SuprisePreviewUI/Card/Effect").sprite.texture.width);
             Assert.Equal(1.25 * 1000 / 1920, Find("SuprisePreviewUI/Card").transform.localScale.x, 3);
+
+            // A second card in the same run: its head follows the drag too.
+            Get<SuprisePreview>("SuprisePreviewUI").OnBackBtn();
+            Run(5.5f);
+            Get<Toggle>(Thumb(3)).isOn = true;
+            Click(Ui + "Edit");
+            Run(5.5f);
+            Tap();
+            Run(5.5f);
+            DragHead(0, 0, 1, 0);
+            Get<SupriseEditUI>("Canvas/SupriseEditUI").OnOkBtn();
+            Run(5.5f);
+            Assert.Equal(new Vector3(1, 0, 0), GameData.instance.getSupriseEffectInfo(3).pos);
+        }
+
+        [Fact]
+        public void LeavingTheGalleryEndsItsSchedules()
+        {
+            SceneManager.sceneLoaded += Build;
+            UIManager.OpenSupriseScene(0, true);
+            Run(0.5f);
+            Get<SupriseUI>(Ui.TrimEnd('/')).OnCancelBtn();         // back to the camera before the thumbnails slide in
+            Run(1);
+            Assert.True(Logged("Scene loaded: DIYEffectScene"));
+            Assert.True(Get<EventSystem>("EventSystem").enabled);
+            Assert.False(Logged("Exception"));
         }
 
         [Fact]

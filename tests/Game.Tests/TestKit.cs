@@ -113,6 +113,14 @@ namespace Game.Tests
             go.SetActive(true);
         }
 
+        /// <summary>The mouse at a world point of the main camera, its button down or up, for one frame.</summary>
+        public static void Mouse(float x, float y, bool down)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+            Input.SetMouseButton(0, down);
+            Host.Frame();
+        }
+
         public static void Click(string path) { Get<Button>(path).onClick.Invoke(); }
 
         public static void Run(float seconds) { Host.Run(seconds); }
