@@ -127,7 +127,7 @@ namespace Game.Tests
 
             // A colour, and a drag from the face's middle out past its mask.
             Pick("color", 1);
-            Mouse(0, 0, true); Mouse(1.9f, 0, true); Mouse(1.9f, 0, false);
+            MouseDrag(0, 0, 1.9f, 0);
             Assert.Equal(new Color32(254, 133, 190, 255), Paint("FaceFrame", 300, 256));
             Assert.Equal(0, Paint("FaceFrame", 420, 256).a);
             Assert.Equal(new Color32(254, 133, 190, 255), Paint("NoseFrame", 150, 148));
@@ -155,7 +155,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Stickers_3_2_1" }, Added("EarFrame", "Stickers"));
             GameObject nose = Find(P + "NoseFrame/Nose");
             Assert.Equal("nose1_0", nose.GetComponent<SpriteRenderer>().sprite.name);
-            Mouse(0, 0, true); Mouse(0.5f, 0, true); Mouse(0.5f, 0, false);
+            MouseDrag(0, 0, 0.5f, 0);
             Assert.Equal(0.5f, nose.transform.position.x, 3);
             Vector2 c = Camera.main.WorldToScreenPoint(nose.transform.position);
             foreach (var (d, ph) in new[] { (20, TouchPhase.Began), (20, TouchPhase.Moved), (120, TouchPhase.Moved) })
@@ -165,10 +165,10 @@ namespace Game.Tests
             }
             Input.SetTouches();
             Assert.Equal(1.2f, nose.transform.localScale.x, 3);
-            Mouse(0, 3, true); Mouse(0.5f, 3.5f, true); Mouse(0.5f, 3.5f, false);   // the sticker
+            MouseDrag(0, 3, 0.5f, 3.5f);   // the sticker
             Assert.Equal(painted, Painted());
             Pick("color", 3);
-            Mouse(-1, -1, true); Mouse(1, -1, true); Mouse(1, -1, false);
+            MouseDrag(-1, -1, 1, -1);
             Assert.True(Painted() > painted);
 
             // Saved for mask 2, parts at their frames' sizes; the camera wears it.

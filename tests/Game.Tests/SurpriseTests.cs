@@ -209,12 +209,6 @@ namespace Game.Tests
             Assert.True(Logged("Scene loaded: DIYEffectScene"));
         }
 
-        /// <summary>The player drags the card's head from one world point to another.</summary>
-        static void DragHead(float x0, float y0, float x1, float y1)
-        {
-            Mouse(x0, y0, true); Mouse(x1, y1, true); Mouse(x1, y1, false);
-        }
-
         [Fact]
         public void Job15_APickedPhotoBecomesTheHeadOfTheSavedCard()
         {
@@ -253,7 +247,7 @@ namespace Game.Tests
             Assert.Equal(new Vector3(2, 2, 1), headObj.transform.localScale);
             Assert.Equal(30f, headObj.transform.localEulerAngles.z, 2);
 
-            DragHead(0.5f, 1, -1, 0);
+            MouseDrag(0.5f, 1, -1, 0);           // the player moves the head
             Get<SupriseEditUI>("Canvas/SupriseEditUI").OnOkBtn();
             Run(5.5f);
             var card = ReadImage(GameData.instance.getSuprisePhotoSavePath(2));
@@ -274,7 +268,7 @@ namespace Game.Tests
             Run(5.5f);
             Tap();
             Run(5.5f);
-            DragHead(0, 0, 1, 0);
+            MouseDrag(0, 0, 1, 0);
             Get<SupriseEditUI>("Canvas/SupriseEditUI").OnOkBtn();
             Run(5.5f);
             Assert.Equal(new Vector3(1, 0, 0), GameData.instance.getSupriseEffectInfo(3).pos);

@@ -121,6 +121,12 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        /// <summary>A press at one world point, moved to another, released there.</summary>
+        public static void MouseDrag(float x0, float y0, float x1, float y1)
+        {
+            Mouse(x0, y0, true); Mouse(x1, y1, true); Mouse(x1, y1, false);
+        }
+
         public static void Click(string path) { Get<Button>(path).onClick.Invoke(); }
 
         public static void Run(float seconds) { Host.Run(seconds); }
