@@ -134,12 +134,18 @@ public class Decoration : MonoBehaviour {
 	}
 
 	private IEnumerator showPhotoFrame(string path) {
-		WWW www = new WWW(path);
-		yield return www;
-		Sprite lFrameSprite = Sprite.Create(www.texture,
-		                                    new Rect(0, 0, www.texture.width, www.texture.height),
-		                                    new Vector2(0.5f, 0.5f));
-		frame.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+		using(WWW www = new WWW(path)){
+			yield return www;
+			if(www.error != null){
+				Debug.Log("showPhotoFrame error: "+www.error);
+				yield break;
+			}
+			Texture2D frameTexture = www.texture;
+			Sprite lFrameSprite = Sprite.Create(frameTexture,
+			                                    new Rect(0, 0, frameTexture.width, frameTexture.height),
+			                                    new Vector2(0.5f, 0.5f));
+			frame.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+		}
 		yield return 0;
 	}
 

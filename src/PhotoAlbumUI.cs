@@ -75,9 +75,12 @@ public class PhotoAlbumUI : MonoBehaviour
             // The prefix turns the local path into a URL. Files load one after another.
             var www = new WWW(string.Concat("file:///", file));
             yield return www;
+            // Each read of www.texture makes a new texture, so it is read once.
+            var tex = www.texture;
+            www.Dispose();
 
             // A pivot of Vector2.zero puts the sprite's origin at its bottom-left corner.
-            var sp = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            var sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
             switch (idx)
             {
                 case 1:

@@ -113,11 +113,17 @@ using System.IO;
     }
 
     IEnumerator showPhoto(string path) {
-        var www = new WWW(path);
-        yield return www;
+        using( var www = new WWW(path) ) {
+            yield return www;
+            if(www.error != null) {
+              Debug.Log("showPhoto error: " + www.error);
+              yield break;
+            }
 
-        Sprite lFrameSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
-        supriseEffect.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+            Texture2D tex2d = www.texture;
+            Sprite lFrameSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
+            supriseEffect.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+        }
         yield return 0;
     }
 

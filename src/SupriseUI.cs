@@ -104,7 +104,7 @@ public class SupriseUI : MonoBehaviour {
             t.gameObject.GetComponent<Toggle>().isOn = true;
         });
 
-        if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
+        if (Application.platform == RuntimePlatform.Android) {
             btnMessage_IMG_Obj_iOS.SetActive(false);
             btnMessage_IMG_Obj_android.SetActive(true);
         }
@@ -397,6 +397,7 @@ public class SupriseUI : MonoBehaviour {
 			else if(www.isDone) {
 				Texture2D texture = www.texture;
 				byte[] b = texture.EncodeToJPG(90);
+				Destroy(texture);
 				GameData.shareImgBytes = b;
 				shareAndSavePanel.gameObject.SetActive(true);
 				saveAndSharePhotoBtn.interactable = true;
@@ -413,6 +414,7 @@ public class SupriseUI : MonoBehaviour {
 			else if(www.isDone) {
 				Texture2D texture = www.texture;
 				byte[] m_bytes = texture.EncodeToJPG(90);
+				Destroy(texture);
 
 				// The save waits for storage permission; when it is refused, only Android shows
 				// the failure message.
