@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Replaces the mesh UVs with a planar projection per submesh, copying the old UVs into uv2 first.
+/// Replaces the mesh UVs with a planar projection per submesh, keeping the old UVs in uv2.
 /// </summary>
 public class MapUV : MonoBehaviour
 {
@@ -25,7 +25,8 @@ public class MapUV : MonoBehaviour
     public static void MapUVWithAngle(Mesh mesh, List<Vector2> directions)
     {
         Vector2[] meshUVs = mesh.uv;
-        mesh.uv2 = meshUVs;
+        // Each index entry becomes a vertex below, so the old UVs are kept in that order too.
+        var oldUVs = new List<Vector2>();
 
         var submeshes = new List<List<Vertex5D>>();
 
@@ -57,6 +58,7 @@ public class MapUV : MonoBehaviour
                 };
 
                 submeshData.Add(currentVertexData);
+                if (meshUVs.Length > 0) oldUVs.Add(meshUVs[indeices[j]]);
             }
 
             //normalized to 0 to 1
@@ -89,6 +91,7 @@ public class MapUV : MonoBehaviour
         }
 
         Vertex5D.AddDataToMesh(submeshes, mesh);
+        mesh.uv2 = oldUVs.ToArray();
     }
 
     public static Vector3 GetYAxis(Vector3 xAxis, Vector3 zAxis)

@@ -141,8 +141,7 @@ public class NewFacePattern : MonoBehaviour
 		if(earFrameObj.GetComponent<SpriteRenderer>().sprite == null)
 		{
 			// With no ear frame for this face, the frame is detached and the field nulled. Update
-			// checks for null to skip ear stamps, but addSticker parents to earFrameObj, so
-			// stickers need an ear frame.
+			// checks for null to skip ear stamps, and addSticker puts stickers on the active frame.
 			earFrameObj.transform.parent = null;
 			earFrameObj = null;
 			
@@ -441,7 +440,7 @@ public class NewFacePattern : MonoBehaviour
 	private GameObject addSticker(string decoName, string decoImagePath, string decoImageName, bool canDragAndScale = true){
 		GameObject sprite = new GameObject();
 		sprite.name = decoName;
-		sprite.transform.parent = earFrameObj.transform;
+		sprite.transform.parent = earFrameObj != null ? earFrameObj.transform : activeFrameObj.transform;
 		sprite.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
 
 		SpriteRenderer decoration = sprite.AddComponent<SpriteRenderer> ();

@@ -70,6 +70,8 @@ public class TakingPhotoOfDiy : MonoBehaviour
     public GameObject lightBtnObj;
     public GameObject quadCameraObj;
     private UnityAction newFaceAct;
+    // The bar's loader of new-face items; a rebuild stops the one still loading.
+    private Coroutine newFaceFilterItemLoader;
     private GameObject itemClickParticle;
 
     private bool recording = false;
@@ -316,6 +318,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
             AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/pop_up_open");
             show = true;
             showBtn.gameObject.SetActive(false);
+            hideBtn.gameObject.SetActive(true);
         }
     }
 
@@ -323,6 +326,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
     {
         show = true;
         showBtn.gameObject.SetActive(false);
+        hideBtn.gameObject.SetActive(true);
     }
 
     void OnReturnBtn()
@@ -631,6 +635,8 @@ public class TakingPhotoOfDiy : MonoBehaviour
             Resources.UnloadUnusedAssets();
         }
         Debug.Log("SeriousPhotoes end");
+        camera.targetTexture = null;
+        Destroy(rt);
 
         canvas.planeDistance = planeDistance;
         videoRecordCavasObj.SetActive(false);
@@ -752,8 +758,10 @@ public class TakingPhotoOfDiy : MonoBehaviour
                 // sprite.
                 yield return www;
 
-                Texture2D tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ARGB32, true);
+                // LoadImageIntoTexture sizes tex to the image; www.texture would make another texture.
+                Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, true);
                 www.LoadImageIntoTexture(tex);
+                www.Dispose();
                 Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero);
 
                 GameObject go = Instantiate(scrollItem.gameObject);
@@ -890,7 +898,9 @@ public class TakingPhotoOfDiy : MonoBehaviour
         // Item 0 is given lock index 0, apart from the built-in items that start at 1.
         handle.InitLock(GameData.instance.itemType, 0);
 
-        StartCoroutine(initNewFaceFilterItem());
+        if (newFaceFilterItemLoader != null)
+            StopCoroutine(newFaceFilterItemLoader);
+        newFaceFilterItemLoader = StartCoroutine(initNewFaceFilterItem());
     }
 
     /// <summary>

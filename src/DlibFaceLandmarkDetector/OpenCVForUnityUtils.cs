@@ -50,20 +50,19 @@ namespace DlibFaceLandmarkDetector
 		/// <param name="thickness">Thickness.</param>
 		public static void DrawFaceLandmark (Mat imgMat, List<Vector2> points, Scalar color, int thickness)
 		{
-			// Lines are drawn only for the 68-point layout; any other count draws nothing. The
-			// color argument is ignored and every line is green.
+			// Lines are drawn only for the 68-point layout; any other count draws nothing.
 			if (points.Count == 68) {
 				// Joins 0 to 16, the jaw outline, as an open chain.
 				for (int i = 1; i <= 16; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 
 
 				// Joins 27 to 30, the nose bridge.
 				for (int i = 28; i <= 30; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 
 
@@ -71,52 +70,52 @@ namespace DlibFaceLandmarkDetector
 				// start index.
 				for (int i = 18; i <= 21; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 
 				for (int i = 23; i <= 26; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 
 				// Joins 30 to 35, the lower nose, and the next line closes it from 30 to 35.
 				for (int i = 31; i <= 35; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 				Imgproc.line (imgMat, new Point (points [30].x, points [30].y), new Point (points [35].x, points [35].y),
-                    new Scalar (0, 255, 0, 255), thickness);
+                    color, thickness);
 			
                 //draw right eye
 				for (int i = 37; i <= 41; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y), 
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 				Imgproc.line (imgMat, new Point (points [36].x, points [36].y), new Point (points [41].x, points [41].y), 
-                    new Scalar (0, 255, 0, 255), thickness);
+                    color, thickness);
 			
                 //draw left eye
 				for (int i = 43; i <= 47; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y), 
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 				Imgproc.line (imgMat, new Point (points [42].x, points [42].y), new Point (points [47].x, points [47].y),
-                    new Scalar (0, 255, 0, 255), thickness);
+                    color, thickness);
 
                 //draw mouth
 				for (int i = 49; i <= 59; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 				Imgproc.line (imgMat, new Point (points [48].x, points [48].y), new Point (points [59].x, points [59].y),
-                    new Scalar (0, 255, 0, 255), thickness);
+                    color, thickness);
 
 				for (int i = 61; i <= 67; ++i) {
 					Imgproc.line (imgMat, new Point (points [i].x, points [i].y), new Point (points [i - 1].x, points [i - 1].y),
-                        new Scalar (0, 255, 0, 255), thickness);
+                        color, thickness);
 				}
 				Imgproc.line (imgMat, new Point (points [60].x, points [60].y), new Point (points [67].x, points [67].y),
-                    new Scalar (0, 255, 0, 255), thickness);
+                    color, thickness);
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace DlibFaceLandmarkDetector
 		/// <summary>
 		/// Gets the file path.
 		/// </summary>
-		/// <returns>The file path.</returns>
+		/// <returns>The file path, or "" when the asset cannot be read.</returns>
 		/// <param name="filename">Filename.</param>
 		public static string getFilePath (string filename)
 		{
@@ -22,6 +22,11 @@ namespace DlibFaceLandmarkDetector
 			UnityEngine.WWW wwwSrcPath = new UnityEngine.WWW (srcPath);
 			// Blocks the calling thread until the read finishes.
 			while (!wwwSrcPath.isDone) {
+			}
+			// A missing or unreadable asset gives no path, and nothing is written.
+			if (!string.IsNullOrEmpty (wwwSrcPath.error)) {
+				wwwSrcPath.Dispose ();
+				return "";
 			}
 
 			if (!Directory.Exists (Path.GetDirectoryName (dstPath))) {
@@ -42,6 +47,7 @@ namespace DlibFaceLandmarkDetector
 			if (isCopy) {
 				File.WriteAllBytes (dstPath, wwwSrcPath.bytes);
 			}
+			wwwSrcPath.Dispose ();
 
 			return dstPath;
 		}

@@ -407,6 +407,7 @@ namespace DlibFaceLandmarkDetectorProject
                 WWW www = new WWW("file:///" + path.eye);
                 yield return www;
                 eyeShadowTexture = www.texture;
+                www.Dispose();
                 // Drops assets no longer referenced, such as textures from a previously chosen
                 // user face.
                 Resources.UnloadUnusedAssets();
@@ -424,6 +425,7 @@ namespace DlibFaceLandmarkDetectorProject
                 WWW www = new WWW("file:///" + path.face);
                 yield return www;
                 blushTexture = www.texture;
+                www.Dispose();
                 Resources.UnloadUnusedAssets();
             }
             yield return 0;
@@ -448,7 +450,9 @@ namespace DlibFaceLandmarkDetectorProject
                 // image: (256/512, 1 - 420/512) = (0.5, 0.18). The loaded image gets this same
                 // pivot, so it should share that layout.
                 Vector2 pivot = new Vector2(pivotPosInImage.x / oriTexture.width, 1 - pivotPosInImage.y / oriTexture.height);
-                headSprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), pivot);
+                Texture2D headTexture = www.texture;
+                www.Dispose();
+                headSprite = Sprite.Create(headTexture, new Rect(0f, 0f, headTexture.width, headTexture.height), pivot);
                 Debug.Log("path.ear: " + path.ear + "path.typeIndex" + path.typeIndex);
                 Resources.UnloadUnusedAssets();
             }
@@ -462,7 +466,9 @@ namespace DlibFaceLandmarkDetectorProject
             {
                 WWW www = new WWW("file:///" + path.nose);
                 yield return www;
-                Sprite sp = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                Texture2D tex = www.texture;
+                www.Dispose();
+                Sprite sp = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 noseSprite = sp;
                 noseTexture = sp.texture;
                 Resources.UnloadUnusedAssets();

@@ -52,6 +52,7 @@ namespace UnityEngine
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? new object[0] : new object[] { value });
             return StartCoroutine(routine);
         }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; coroutines.Remove(routine); }
         public void StopAllCoroutines() { foreach (Coroutine co in coroutines) co.done = true; coroutines.Clear(); }
 
         public void Invoke(string methodName, float time)

@@ -164,6 +164,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "in", "out" }, Get<Animator>("Canvas/PhotoTakingView").triggers);
             Assert.True(Find("Quad/eye").activeSelf);
 
+            // The panels hidden and shown again: the hide button is back.
+            Click(V + "/box/btn_down"); Run(0.4f);
+            Assert.True(Find(V + "/box/btn_up").activeSelf && !Find(V + "/box/btn_down").activeSelf);
+            Click(V + "/box/btn_up"); Run(0.4f);
+            Assert.True(Find(V + "/box/btn_down").activeSelf && !Find(V + "/box/btn_up").activeSelf);
+
             Tab(view.OnCameraFlip);
             Assert.False(cam.requestIsFrontFacing);
             Assert.True(cam.isPlaying() && Find(V + "/light").activeSelf);
@@ -305,6 +311,9 @@ namespace Game.Tests
             File.AppendAllText(src, "\n");
             DlibFaceLandmarkDetector.Utils.getFilePath("model.dat");
             Assert.Equal(File.ReadAllText(src), File.ReadAllText(dst));
+            // An asset that is not there gives no path and writes nothing.
+            Assert.Equal("", DlibFaceLandmarkDetector.Utils.getFilePath("none.dat"));
+            Assert.False(File.Exists(Path.Combine(Data, "dlibfacelandmarkdetector", "none.dat")));
 
             var detector = new FaceLandmarkDetector(dst);
             var mat = new Mat(160, 90, CvType.CV_8UC4);
@@ -313,7 +322,7 @@ namespace Game.Tests
             OpenCVForUnityUtils.SetImage(detector, mat);
             Assert.Empty(detector.Detect());
             OpenCVForUnityUtils.DrawFaceLandmark(mat, face, new Scalar(255, 0, 0, 255), 1);
-            Assert.Equal(new Color32(0, 255, 0, 255), At(mat, (int)face[0].x, (int)face[0].y));
+            Assert.Equal(new Color32(255, 0, 0, 255), At(mat, (int)face[0].x, (int)face[0].y));
             OpenCVForUnityUtils.SetImage(detector, mat);
             Assert.Single(detector.Detect());
             OpenCVForUnityUtils.DrawFaceRect(mat, new UnityEngine.Rect(2, 3, 5, 5), new Scalar(0, 0, 255, 255), 1);

@@ -191,6 +191,14 @@ namespace Game.Tests
             Make("FaceSelect", typeof(FaceSelectUI)).GetComponent<FaceSelectUI>().OnBackBtn();
             Run(0.1f);
             Assert.Equal("DIYEffectScene", SceneManager.GetActiveScene().name);
+            // Mask 1 here has no ear frame.
+            string assets = Path.Combine(Data, "Assets");
+            foreach (string f in Directory.GetFiles(Host.AssetsFolder, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(assets, Path.GetRelativePath(Host.AssetsFolder, f))));
+                File.Copy(f, Path.Combine(assets, Path.GetRelativePath(Host.AssetsFolder, f)));
+            }
+            File.Delete(Path.Combine(Host.AssetsFolder = assets, "Resources/NewFaceFilter/mask/ear_1_1.png"));
             UIManager.OpenNewFaceFilterScene(0, true);
             Run(0.2f);
             // The colour tool alone keeps pattern 3 for the next stamp.
@@ -204,6 +212,9 @@ namespace Game.Tests
             Assert.Single(Added("FaceFrame", "Painting"));
             Pick("nose", 9); Pick("nose", 2);
             Assert.Equal(new[] { "nose1_8" }, Added("NoseFrame", "Nose"));
+            // With no ear frame, a sticker goes on the mask's frame.
+            Pick("sticker", 1);
+            Assert.Equal("Stickers_3_2_1", Get<SpriteRenderer>("NewFace/Frame1/Stickers").sprite.name);
             Click(U + "/btn_back");
             Run(0.2f);
             Assert.Equal("DIYEffectScene", SceneManager.GetActiveScene().name);
