@@ -179,13 +179,13 @@ namespace Plugin_Ext
         /// <summary>
         /// Polls every 0.5 s until the active scene's build index reaches showBannerSceneIdx. With
         /// the default of 1, scene 0 never shows the banner, and the first scene with index 1 or
-        /// higher shows it once, then the coroutine ends.
+        /// higher shows it once, then the coroutine ends; it also ends once ads are removed.
         /// </summary>
         IEnumerator CheckIfBannerCanShow()
         {
             if (IsAdRemovedByIAP)
                 yield return null;
-            while (true)
+            while (!IsAdRemovedByIAP)
             {
                 if (SceneManager.GetActiveScene().buildIndex >= showBannerSceneIdx)
                 {
@@ -487,10 +487,10 @@ namespace Plugin_Ext
             if (type == AdType.AdTypeInterstitialAds && _requestingRewardAdStatus == RequestRewardAdStatus.RequestRewardAdStatusCrossing)
             {
                 RewardCallBack(true);
+                _requestingRewardAdStatus = RequestRewardAdStatus.RequestRewardAdStatusNode;
                 if (OnAdsRewardHandler != null)
                 {
                     OnAdsRewardHandler("RewardCross", 1, false);
-                    _requestingRewardAdStatus = RequestRewardAdStatus.RequestRewardAdStatusNode;
                 }
             }
             if (type == AdType.AdTypeRewardedAds)
@@ -536,7 +536,7 @@ namespace Plugin_Ext
 
             if (OnAdsRewardHandler != null)
             {
-                OnAdsRewardHandler(msg["item_name"].ToString(), msg["amount"].AsInt, msg["isskipped"].AsInt > 0);
+                OnAdsRewardHandler((string)msg["item_name"], msg["amount"].AsInt, msg["isskipped"].AsInt > 0);
             }
         }
 
@@ -606,7 +606,7 @@ namespace Plugin_Ext
 
         void OnPurchaseSuccess(string message)
         {
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnPurchaseSuccessEvent != null)
             {
                 OnPurchaseSuccessEvent(productId);
@@ -614,7 +614,7 @@ namespace Plugin_Ext
         }
         void OnPurchaseFailed(string message)
         {
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnPurchaseFailedEvent != null)
             {
                 OnPurchaseFailedEvent(productId);
@@ -622,7 +622,7 @@ namespace Plugin_Ext
         }
         void OnPurchaseCancelled(string message)
         {
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnPurchaseCancelledEvent != null)
             {
                 OnPurchaseCancelledEvent(productId);
@@ -630,7 +630,7 @@ namespace Plugin_Ext
         }
         void OnRestoreFailed(string message)
         {
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnRestoreFailedEvent != null)
             {
                 OnRestoreFailedEvent(productId);
@@ -670,7 +670,7 @@ namespace Plugin_Ext
         void OnRestoreSuccess(string message)
         {
             internalSDk.popAlertDialog("Restore successfully!");
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnRestoreSuccessEvent != null)
             {
                 OnRestoreSuccessEvent(productId);
@@ -678,7 +678,7 @@ namespace Plugin_Ext
         }
         void OnRestoreCancelled(string message)
         {
-            string productId = JSON.Parse(message).AsObject["product_id"].ToString();
+            string productId = (string)JSON.Parse(message).AsObject["product_id"];
             if (OnRestoreCancelledEvent != null)
             {
                 OnRestoreCancelledEvent(productId);

@@ -14,11 +14,13 @@ namespace SimpleJSON
 	}
 
 	/// <summary>
-	/// A value keeps its bare text (a string without quotes); a missing key reads as an empty node.
+	/// The string conversion gives the bare value (a string without quotes) and ToString() the
+	/// node's JSON text (a string in quotes), as in the library; a missing key reads as an empty node.
 	/// </summary>
 	public class JSONNode
 	{
 		protected string value = "";
+		string json = "";
 
 		public JSONClass AsObject { get { return this as JSONClass; } }
 
@@ -35,7 +37,7 @@ namespace SimpleJSON
 
 		public override string ToString ()
 		{
-			return value;
+			return json;
 		}
 
 		public static implicit operator string (JSONNode d)
@@ -59,6 +61,7 @@ namespace SimpleJSON
 			} else
 				node = new JSONNode ();
 			node.value = e.ValueKind == JsonValueKind.String ? e.GetString () : e.GetRawText ();
+			node.json = e.GetRawText ();
 			return node;
 		}
 	}

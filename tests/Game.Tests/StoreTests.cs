@@ -21,6 +21,8 @@ namespace Game.Tests
         public void StorePanelBuysRestoresAndCloses()
         {
             Host.Platform = RuntimePlatform.Android;
+            Host.BuildOrder.AddRange(new[] { "Launch", "Home" });
+            SceneManager.LoadScene("Launch");
             PlayerPrefs.SetInt("eDiyNose_3", 1);
             Host.Prefabs["Prefabs/Store"] = Panel("Store", "BtnAll", "BtnItems", "BtnNoADs", "BtnRestore", "BtnClose");
             UIManager.ShowShoppingUI(Make("Canvas").transform);
@@ -65,6 +67,10 @@ namespace Game.Tests
             Assert.Equal("out", Trigger(panel));
             Run(0.6f);
             Assert.Equal(0, Find("Canvas").transform.childCount);
+            // No ads, bought in the launch scene: the next scene shows no banner either.
+            SceneManager.LoadScene("Home");
+            Run(0.6f);
+            Assert.False(Logged("Ads: show 2719"));
         }
 
         [Fact]
