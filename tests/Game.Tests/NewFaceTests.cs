@@ -195,10 +195,12 @@ namespace Game.Tests
             string assets = Path.Combine(Data, "Assets");
             foreach (string f in Directory.GetFiles(Host.AssetsFolder, "*", SearchOption.AllDirectories))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(assets, Path.GetRelativePath(Host.AssetsFolder, f))));
-                File.Copy(f, Path.Combine(assets, Path.GetRelativePath(Host.AssetsFolder, f)));
+                string to = Path.Combine(assets, Path.GetRelativePath(Host.AssetsFolder, f));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(f, to);
             }
-            File.Delete(Path.Combine(Host.AssetsFolder = assets, "Resources/NewFaceFilter/mask/ear_1_1.png"));
+            Host.AssetsFolder = assets;
+            File.Delete(Path.Combine(assets, "Resources/NewFaceFilter/mask/ear_1_1.png"));
             UIManager.OpenNewFaceFilterScene(0, true);
             Run(0.2f);
             // The colour tool alone keeps pattern 3 for the next stamp.
