@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The DIY face-filter camera (jobs 7, 8, 9) and the face tools (job 17).</summary>
+    /// <summary>The DIY face-filter camera, its photo and clip, and the face tools.</summary>
     public class CameraTests : TestKit
     {
         const string V = "Canvas/View", Bar = V + "/DIYItemView/box1/ScrollRect/content";

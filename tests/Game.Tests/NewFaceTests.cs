@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 12: the mask choice, the new-face painter, its save and the face in the DIY camera.</summary>
+    /// <summary>The mask choice, the new-face painter, its save and the face in the DIY camera.</summary>
     public class NewFaceTests : TestKit
     {
         const string U = "Canvas/UI", A = "Canvas/Album", P = "NewFace/Frame1/", S = U + "/ItemView/ScrollRect", Bar = S + "/content";

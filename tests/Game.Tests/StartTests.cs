@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 1, 2 and 18: the start, scene navigation with input locks, and the mesh tools.</summary>
+    /// <summary>The start, scene navigation with input locks, and the mesh tools.</summary>
     public class StartTests : TestKit
     {
         static void EventSystemInEachScene()

@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job13_ThreeShakesOpenTheBoxAndTheNextCardFliesToTheGallery()
+        public void ThreeShakesOpenTheBoxAndTheNextCardFliesToTheGallery()
         {
             Host.Platform = RuntimePlatform.Android;
             GameData.instance.setSurpriseIndex(2);
@@ -158,7 +158,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job14_TheGalleryPagesItsCardsAndSavesAndSharesOne()
+        public void TheGalleryPagesItsCardsAndSavesAndSharesOne()
         {
             Host.Platform = RuntimePlatform.Android;
             GameData.shareImgBytes = null;
@@ -210,7 +210,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job15_APickedPhotoBecomesTheHeadOfTheSavedCard()
+        public void APickedPhotoBecomesTheHeadOfTheSavedCard()
         {
             Host.Platform = RuntimePlatform.Android;
             GameData.instance.unlockSuprise(2);
