@@ -13,7 +13,7 @@ public class Decoration : MonoBehaviour {
 		"Stickers_2_6", "Stickers_2_7", "Stickers_2_8", "Stickers_2_9"
 	};
 
-	private string[] pinTextextureNames = new string[] {
+	private string[] pinTextTextureNames = new string[] {
 		"Dialogbox_2_1", "Dialogbox_2_2", "Dialogbox_2_3", "Dialogbox_2_4", "Dialogbox_2_5", 
 		"Dialogbox_2_6", "Dialogbox_2_7", "Dialogbox_2_8", "Dialogbox_2_9"
 	};
@@ -122,8 +122,7 @@ public class Decoration : MonoBehaviour {
 					Rect rect = new Rect(0,0,frameTexture.width,frameTexture.height);
 					Sprite frameSprite = Sprite.Create(frameTexture,rect,new Vector2(0.5f,0.5f));
 
-					SpriteRenderer photoSpriteRender= photo.gameObject.GetComponent<SpriteRenderer>();
-					photoSpriteRender.sprite = frameSprite;
+					photo.GetComponent<SpriteRenderer>().sprite = frameSprite;
 					
 					if(lastTexture != null){
 					}
@@ -178,7 +177,7 @@ public class Decoration : MonoBehaviour {
 		case ItemType.eDecorationText: {
 			DragAndScale.usefull = false;
 			string imgPath = "Decoration";
-			photoDecoration.addPinText("PinText", imgPath, pinTextextureNames[itemIndex]);
+			photoDecoration.addPinText("PinText", imgPath, pinTextTextureNames[itemIndex]);
 			break;
 		}
 		default:
@@ -212,17 +211,17 @@ public class Decoration : MonoBehaviour {
 
 		// Added after the sprite is assigned, so the collider takes its size from the sprite's
 		// bounds.
-		BoxCollider2D boxCollider = decoObj.AddComponent<BoxCollider2D>();
+		decoObj.AddComponent<BoxCollider2D>();
 
 		return decoObj;
 	}
 
 	private void selectedPhotoHandle(Sprite selectedPhoto) {
-		Sprite tmp = Sprite.Create(selectedPhoto.texture,
+		Sprite photoSprite = Sprite.Create(selectedPhoto.texture,
 		                           new Rect(0, 0, selectedPhoto.texture.width, selectedPhoto.texture.height),
 		                           new Vector2(0.5f, 0.5f));
 		
-		photo.GetComponent<SpriteRenderer> ().sprite = tmp;
+		photo.GetComponent<SpriteRenderer> ().sprite = photoSprite;
 		// The scale resets to 1, not to the fitted rate from adaptPhotoSize.
 		photo.transform.localScale = new Vector3 (1.0f, 1.0f, 1.0f);
 		
@@ -239,7 +238,7 @@ public class Decoration : MonoBehaviour {
     public void adaptPhotoSize()
     {
         photoDecoration.onClickItem = onClickItem;
-        PhotoAlbumUI.selectedPhotoHandle = new UnityEngine.Events.UnityAction<Sprite>(selectedPhotoHandle);
+        PhotoAlbumUI.selectedPhotoHandle = selectedPhotoHandle;
         Texture2D tex = GameData.instance.capturedTexture;
         // Home's photo button and the DIY popup open decoration with no photo: nothing to fit.
         if (tex == null) return;
@@ -248,12 +247,11 @@ public class Decoration : MonoBehaviour {
         {
             Rect rect = new Rect(0, 0, tex.width, tex.height);
             Sprite sprite = Sprite.Create(tex, rect, new Vector2(0.5f, 0.5f));
-            SpriteRenderer photoSpriteRender= photo.gameObject.GetComponent<SpriteRenderer>();
-            photoSpriteRender.sprite = sprite;
+            photo.GetComponent<SpriteRenderer>().sprite = sprite;
         }    
 
-        float horRate = Screen.width * 1.0f / tex.width * 1.0f;
-        float verRate = Screen.height * 1.0f / tex.height * 1.0f;
+        float horRate = Screen.width * 1.0f / tex.width;
+        float verRate = Screen.height * 1.0f / tex.height;
         // The smaller ratio keeps the whole photo on screen.
         float rate = horRate < verRate ? horRate : verRate;
         // Converts pixels to world units at 100 pixels per unit. With a 1080x1920 screen, a

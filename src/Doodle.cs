@@ -16,7 +16,7 @@ public class Doodle : MonoBehaviour
     private int m_penTexIndex;
     public PhotoDecoration photoDecoration;
 
-    Color32[] color = { new Color32(255, 113, 1, 255), new Color32(255, 1, 75, 255), new Color32(1, 255, 75, 255), new Color32(1, 218, 255, 255), new Color32(189, 1, 255, 255), new Color32(24, 1, 255, 255), new Color32(255, 234, 3, 255), new Color32(240, 16, 146, 255), new Color32(16, 16, 16, 255) };
+    Color32[] penColors = { new Color32(255, 113, 1, 255), new Color32(255, 1, 75, 255), new Color32(1, 255, 75, 255), new Color32(1, 218, 255, 255), new Color32(189, 1, 255, 255), new Color32(24, 1, 255, 255), new Color32(255, 234, 3, 255), new Color32(240, 16, 146, 255), new Color32(16, 16, 16, 255) };
 
 
     IEnumerator Start()
@@ -139,7 +139,7 @@ public class Doodle : MonoBehaviour
             else
             {
                 canDraw = true;
-                painter.penColor = color[index];
+                painter.penColor = penColors[index];
             } 
         }
         else

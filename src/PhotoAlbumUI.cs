@@ -32,7 +32,7 @@ public class PhotoAlbumUI : MonoBehaviour
     /// Maps slot button name to sprite. Slots with no loaded photo have no entry, so clicking them
     /// does nothing.
     /// </summary>
-    private Dictionary<string, Sprite> dict = new Dictionary<string, Sprite>();
+    private Dictionary<string, Sprite> slotSprites = new Dictionary<string, Sprite>();
 
     void Awake()
     {
@@ -85,19 +85,19 @@ public class PhotoAlbumUI : MonoBehaviour
             {
                 case 1:
                     photoSlot1Btn.transform.Find("PhotoBox2").GetComponent<Image>().sprite = sp;
-                    dict[photoSlot1Btn.name] = sp;
+                    slotSprites[photoSlot1Btn.name] = sp;
                     break;
                 case 2:
                     photoSlot2Btn.transform.Find("PhotoBox2").GetComponentInChildren<Image>().sprite = sp;
-                    dict[photoSlot2Btn.name] = sp;
+                    slotSprites[photoSlot2Btn.name] = sp;
                     break;
                 case 3:
                     photoSlot3Btn.transform.Find("PhotoBox2").GetComponentInChildren<Image>().sprite = sp;
-                    dict[photoSlot3Btn.name] = sp;
+                    slotSprites[photoSlot3Btn.name] = sp;
                     break;
                 case 4:
                     photoSlot4Btn.transform.Find("PhotoBox2").GetComponentInChildren<Image>().sprite = sp;
-                    dict[photoSlot4Btn.name] = sp;
+                    slotSprites[photoSlot4Btn.name] = sp;
                     break;
                 default: break;
             }
@@ -117,7 +117,7 @@ public class PhotoAlbumUI : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/Button Click 2");
         Sprite sp = null;
 
-        if (dict.TryGetValue(slotBtn.name, out sp))
+        if (slotSprites.TryGetValue(slotBtn.name, out sp))
         {
             animator.SetTrigger("hide");
             ScheduleManager.Schedule(() => {

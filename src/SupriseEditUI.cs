@@ -72,8 +72,8 @@ using DG.Tweening;
               Debug.Log("initEffectSprite www.error: " + www.error);
             }else if( www.isDone ) {
                 Texture2D tex2d = www.texture;
-                Sprite lFrameSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));      
-                supriseEffectObj.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+                Sprite headSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));      
+                supriseEffectObj.GetComponent<SpriteRenderer>().sprite = headSprite;
                 supriseEffectObj.transform.localScale = info.scale;
 
                 Quaternion quaternion = new Quaternion();
@@ -117,12 +117,12 @@ using DG.Tweening;
         // Only a non-empty PNG is written and recorded. Otherwise the scene returns to the preview
         // with nothing saved.
         if (m_bytes != null && m_bytes.Length > 0) {
-            string tmpPath = GameData.instance.getSuprisePhotoSavePath(GameData.supriseEditIndex);
-            File.WriteAllBytes(tmpPath, m_bytes);
-            Debug.Log("SupriseEditUI TakePhoto path: " + tmpPath);
+            string photoSavePath = GameData.instance.getSuprisePhotoSavePath(GameData.supriseEditIndex);
+            File.WriteAllBytes(photoSavePath, m_bytes);
+            Debug.Log("SupriseEditUI TakePhoto path: " + photoSavePath);
             SupriseEffectInfo info = new SupriseEffectInfo();
             info.customHeadPath = customHeadPath;
-            info.effectPath = tmpPath;
+            info.effectPath = photoSavePath;
             info.index      = GameData.supriseEditIndex;
             info.pos        = supriseEffectObj.transform.localPosition;
             info.scale      = supriseEffectObj.transform.localScale;
@@ -205,11 +205,11 @@ using DG.Tweening;
               Debug.Log("LoadTexture www.error: " + www.error);
             }else if( www.isDone ) {
                 Texture2D tex2d = www.texture;
-                Sprite lFrameSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));  
-                OnPhotoPicked.Invoke(lFrameSprite); 
-                string path2 = GameData.instance.getSupriseHeadSavePath(GameData.supriseEditIndex);
-                File.Copy(Application.persistentDataPath + "/" + name, path2, true);
-                customHeadPath = path2;
+                Sprite photoSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));  
+                OnPhotoPicked.Invoke(photoSprite); 
+                string headSavePath = GameData.instance.getSupriseHeadSavePath(GameData.supriseEditIndex);
+                File.Copy(Application.persistentDataPath + "/" + name, headSavePath, true);
+                customHeadPath = headSavePath;
             }
         }
     }

@@ -8,7 +8,7 @@ using DG.Tweening;
 
 
  /// <summary>
- /// Gift box popup. i holds the state: 0 waiting, 1 box opening (time counts down from 3), 2 card
+ /// Gift box popup. openState holds the state: 0 waiting, 1 box opening (time counts down from 3), 2 card
  /// flown out (time reset to 7), 3 popup closed.
  /// </summary>
  public class SupriseNoticeUI : MonoBehaviour
@@ -17,7 +17,7 @@ using DG.Tweening;
     public GameObject spineBoxObj;
     public GameObject closeBtnObj;
     private int shakeTimes;
-    private int i = 0;
+    private int openState = 0;
     private float time = 3;
     private bool boxOpened = false;
     private bool cardFlyed = false;
@@ -37,9 +37,8 @@ using DG.Tweening;
     	AudioManager.Instance.PlayBgMusic(Resources.Load<AudioClip>("Sounds/SoundEffects/The Jungle"), true);
         AudioManager.Instance.PlayMusic("Sounds/VoiceOver/"+27, 1.0f, false, false);
 
-        GameObject diBao = spineBoxObj;
-        diBao.SetActive(true);
-        SkeletonAnimation skeletonAnim = diBao.GetComponent<SkeletonAnimation>();
+        spineBoxObj.SetActive(true);
+        SkeletonAnimation skeletonAnim = spineBoxObj.GetComponent<SkeletonAnimation>();
         Spine.AnimationState spineAnimationState = skeletonAnim.state;
         spineAnimationState.SetAnimation(0, "standby1", false);
         // The shake handler is attached only after 1 s, once standby2 loops, so shaking during
@@ -66,26 +65,26 @@ using DG.Tweening;
         // The third shake opens the box, and the handler is then detached so further shakes are
         // ignored.
         if (shakeTimes >= 3) {
-            dailUserInput();
+            handleUserInput();
             measureShaking.OnShake = null;
         }
     }
 
 	void Update () {
         if(Input.GetMouseButtonUp(0)) {
-            // Tapping opens the box only off iOS and Android, and only while i is 0. On mobile
+            // Tapping opens the box only off iOS and Android, and only while openState is 0. On mobile
             // only shaking opens it.
             if (Application.platform != RuntimePlatform.IPhonePlayer &&
                 Application.platform != RuntimePlatform.Android &&
-                i <= 0) {
+                openState <= 0) {
                 AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/tools_sticker_draw", 1.0f, 0.0f);
-                dailUserInput();
+                handleUserInput();
             }
         }
 
-        // Runs once, 7 s after the card flies out. Setting i to 3 stops it from repeating.
-        if (i == 2 && time <= 0) {
-            i = 3;
+        // Runs once, 7 s after the card flies out. Setting openState to 3 stops it from repeating.
+        if (openState == 2 && time <= 0) {
+            openState = 3;
             GameObject popupCanvasObj = transform.parent.gameObject;
             popupCanvasObj.SetActive(false);
 
@@ -97,7 +96,7 @@ using DG.Tweening;
             supriseObj.SendMessage("onSurpriseCardOver");
         }
 
-        if (i == 1 || i == 2) {
+        if (openState == 1 || openState == 2) {
             time -= Time.deltaTime;
         }
     }
@@ -110,12 +109,11 @@ using DG.Tweening;
         }
         boxOpened = true;
 
-        GameObject diBao = spineBoxObj;
-        diBao.SetActive(true);
+        spineBoxObj.SetActive(true);
 
         int index = GameData.instance.getSurpriseIndex();
 
-        SkeletonAnimation skeletonAnim = diBao.GetComponent<SkeletonAnimation>();
+        SkeletonAnimation skeletonAnim = spineBoxObj.GetComponent<SkeletonAnimation>();
         Spine.AnimationState spineAnimationState = skeletonAnim.state;
 
         // Swaps the surprise1_0 slot attachment for surprise1_<index>, so the box shows the card
@@ -125,9 +123,9 @@ using DG.Tweening;
         spineAnimationState.SetAnimation(0, "open", false);        
     }
 
-    private void dailUserInput() {
-        if (i == 0) {
-            i = 1;
+    private void handleUserInput() {
+        if (openState == 0) {
+            openState = 1;
             PlayOpenBoxAnimation();
             AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/pop_up_open", 1.0f, 0.0f);
 
@@ -135,10 +133,10 @@ using DG.Tweening;
             // The retry comes 5 s later. By then the 3 s in time has run out, so the next branch
             // is taken.
             ScheduleManager.Schedule(() => {
-                dailUserInput();
+                handleUserInput();
             }, 5);
-        }else if (i == 1 && time <= 0) {
-            i = 2;
+        }else if (openState == 1 && time <= 0) {
+            openState = 2;
             time = 7;
             PlayCardFlyAnimation();
 
@@ -164,10 +162,9 @@ using DG.Tweening;
         }
         cardFlyed = true;
 
-        GameObject diBao = spineBoxObj;
-        diBao.SetActive(true);
+        spineBoxObj.SetActive(true);
 
-        SkeletonAnimation skeletonAnim = diBao.GetComponent<SkeletonAnimation>();
+        SkeletonAnimation skeletonAnim = spineBoxObj.GetComponent<SkeletonAnimation>();
         Spine.AnimationState spineAnimationState = skeletonAnim.state;
         spineAnimationState.SetAnimation(0, "frameout", false);        
     }

@@ -30,9 +30,9 @@ using System.IO;
             StartCoroutine(showSupriseEffect());
         }else {
             string path = "Suprise/surprise1_" + GameData.supriseEditIndex;
-            string path2 = GameData.instance.StreamingAssetsPath() + "/"
+            string defaultImagePath = GameData.instance.StreamingAssetsPath() + "/"
                         + path + ".png";
-            StartCoroutine("showPhoto", path2);
+            StartCoroutine("showPhoto", defaultImagePath);
         }
 
         // The guide stays visible until the picker has been opened once.
@@ -98,15 +98,15 @@ using System.IO;
                 // Fit scale: the smaller screen/texture ratio, converted from screen pixels to
                 // world units at 100 px per unit. A 1080x1920 texture on a 1080x1920 screen with
                 // orthographic size 5 gives 1 × 1000/1920 ≈ 0.52.
-                float rate1 = Screen.width * 1.0f / tex2d.width * 1.0f;
-                float rate2 = Screen.height * 1.0f / tex2d.height * 1.0f;
-                float rate  = rate1 < rate2 ? rate1 : rate2;
+                float horRate = Screen.width * 1.0f / tex2d.width;
+                float verRate = Screen.height * 1.0f / tex2d.height;
+                float rate  = horRate < verRate ? horRate : verRate;
                 rate *= Camera.main.orthographicSize * 2 * 100 / Screen.height;
                 Debug.Log("rate: " + rate);
 
                 // The scale goes on the parent, because the effect itself is reset to identity
                 // just above.
-                supriseEffect.transform.parent.transform.localScale = new Vector3(rate, rate, 1);
+                supriseEffect.transform.parent.localScale = new Vector3(rate, rate, 1);
 
             }
         }
@@ -121,8 +121,8 @@ using System.IO;
             }
 
             Texture2D tex2d = www.texture;
-            Sprite lFrameSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
-            supriseEffect.GetComponent<SpriteRenderer>().sprite = lFrameSprite;
+            Sprite cardSprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
+            supriseEffect.GetComponent<SpriteRenderer>().sprite = cardSprite;
         }
         yield return 0;
     }

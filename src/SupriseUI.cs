@@ -50,7 +50,7 @@ public class SupriseUI : MonoBehaviour {
 		// position is reset.
 		ScheduleManager.Schedule(delegate {
 			ScrollRectHelper.instance.ScrollToLeft(scrollRect.GetComponent<RectTransform>(), itemsParent.GetComponent<RectTransform>());
-		}, 1.0f);
+		}, ConstDefine.SCROLL_DELAY_TIME);
 
 		// Handlers are removed again in OnDestroy; adding here without that removal would leave
 		// the singleton calling into a destroyed screen.
@@ -329,11 +329,11 @@ public class SupriseUI : MonoBehaviour {
 		bool fullVisible = false;
 
 		Vector3[] corners = new Vector3[4];
-		Vector3[] ccorners = new Vector3[4];
+		Vector3[] containerCorners = new Vector3[4];
 
 		subRect.GetComponent<RectTransform>().GetWorldCorners(corners);
-		rect.GetComponent<RectTransform>().GetWorldCorners (ccorners);
-		if (corners[0].x > ccorners[0].x - 5f  && corners[2].x < ccorners[2].x + 5f) {
+		rect.GetComponent<RectTransform>().GetWorldCorners (containerCorners);
+		if (corners[0].x > containerCorners[0].x - 5f  && corners[2].x < containerCorners[2].x + 5f) {
 			fullVisible = true;
 		}
 		return fullVisible;
@@ -396,9 +396,9 @@ public class SupriseUI : MonoBehaviour {
 			if (www.error != null) Debug.Log("shareSurpriseCard error: " + www.error);
 			else if(www.isDone) {
 				Texture2D texture = www.texture;
-				byte[] b = texture.EncodeToJPG(90);
+				byte[] jpgBytes = texture.EncodeToJPG(90);
 				Destroy(texture);
-				GameData.shareImgBytes = b;
+				GameData.shareImgBytes = jpgBytes;
 				shareAndSavePanel.gameObject.SetActive(true);
 				saveAndSharePhotoBtn.interactable = true;
 			}
@@ -435,7 +435,7 @@ public class SupriseUI : MonoBehaviour {
 	IEnumerator TakePhoto() {
 		//显示UI canvas
 	 	Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-		var _t = canvas.planeDistance;
+		var savedPlaneDistance = canvas.planeDistance;
 		// Pushes the canvas plane back so its UI sits behind other content while the frame is
 		// captured.
 		canvas.planeDistance = 10000;
@@ -455,7 +455,7 @@ public class SupriseUI : MonoBehaviour {
         PluginManager.Instance.permissiom.requestRuntimePermissions (101, (long)RuntimePermissionScript.PERMISSIONS.WRITE_EXTERNAL_STORAGE);
 
         //还原UI canvas
-		canvas.planeDistance = _t;
+		canvas.planeDistance = savedPlaneDistance;
 	}
 
 	/// <summary>
@@ -476,12 +476,12 @@ public class SupriseUI : MonoBehaviour {
 		var height = pRightTopPos.y > Screen.height ? Screen.height - pLeftBottomPos.y : pRightTopPos.y - pLeftBottomPos.y;
 		Debug.Log("Ori: " + pLeftBottomPos.x + ", " + pLeftBottomPos.y + "width: " + width + " height: " + height);
 		Debug.Log("Screen size: width " + Screen.width + " hegiht " + Screen.height);
-		Texture2D MakeUpCanvasTexture = new Texture2D((int)width , (int)height, TextureFormat.RGB24, false);
+		Texture2D texture = new Texture2D((int)width , (int)height, TextureFormat.RGB24, false);
 		Rect rect = new Rect(pLeftBottomPos.x, pLeftBottomPos.y, width, height);
-		MakeUpCanvasTexture.ReadPixels(rect, 0, 0, false);
-		MakeUpCanvasTexture.Apply();
+		texture.ReadPixels(rect, 0, 0, false);
+		texture.Apply();
 
-		return MakeUpCanvasTexture;
+		return texture;
 	}
 
 	void OnImageSaveFailed() {
