@@ -55,7 +55,7 @@ public class Decoration : MonoBehaviour {
 		}
 		
 		if(showCrosspromoAds) {
-			PluginManager.Instance.adsPlugin.ShowAd(2722);
+			PluginManager.Instance.adsPlugin.ShowAd((int)AdType.AdTypeMobiCoreAds);
 			// Cleared so the cross-promo ad shows once per request.
 			showCrosspromoAds = false;
 		}

@@ -143,7 +143,7 @@ public class Home : MonoBehaviour, IPermissionInterface
             }
             if(!IapManager.instance.CheckADRights())
             {
-                PluginManager.Instance.adsPlugin.ShowAd(2720);
+                PluginManager.Instance.adsPlugin.ShowAd((int)AdType.AdTypeInterstitialAds);
             }
         }, btnsAniTime + 2, false);
 

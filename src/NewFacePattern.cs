@@ -96,7 +96,7 @@ public class NewFacePattern : MonoBehaviour
 
 		if(showCrosspromoAds)
 		{
-			PluginManager.Instance.adsPlugin.ShowAd(2722);
+			PluginManager.Instance.adsPlugin.ShowAd((int)AdType.AdTypeMobiCoreAds);
 			// The flag is cleared so the ad shows only once each time it is set.
 			showCrosspromoAds = false;
 		}

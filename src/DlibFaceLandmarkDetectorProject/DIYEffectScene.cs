@@ -41,7 +41,7 @@ namespace DlibFaceLandmarkDetectorProject
             {
                 ScheduleManager.Schedule(() =>
                 {
-                    PluginManager.Instance.adsPlugin.ShowAd(2722);
+                    PluginManager.Instance.adsPlugin.ShowAd((int)AdType.AdTypeMobiCoreAds);
                 }, 1f);
                 showCrosspromoAds = false;
             }

@@ -1,7 +1,6 @@
 /// <summary>
-/// The phone SDK's ad type codes. Callers also pass raw codes to AdsManagerScript.ShowAd: Home
-/// shows 2720 (an interstitial), and the scenes with a cross-promo flag show 2722 (MobiCore, the
-/// cross-promo ad).
+/// The phone SDK's ad type codes: Home shows an interstitial, and the scenes with a cross-promo
+/// flag show MobiCore, the cross-promo ad.
 /// </summary>
 public enum AdType
 {
