@@ -16,7 +16,7 @@ public class Loading : MonoBehaviour {
     /// <summary>
     /// loading 最少展示的时间
     /// </summary>
-    public static float loadingTime = 5.0f;
+    public static float loadingTime = ConstDefine.LOADING_TIME;
 
     AsyncOperation loadSceneOp = null;
 
@@ -24,7 +24,7 @@ public class Loading : MonoBehaviour {
     /// <summary>
     /// Counted per frame from scene start, separate from the static minimum loadingTime.
     /// </summary>
-    float loadingTime1 = 0;
+    float elapsedTime = 0;
     public Text loadingTips;
     string originText = string.Empty;
 
@@ -71,9 +71,9 @@ public class Loading : MonoBehaviour {
     }
 
     void Update() {
-        loadingTime1 += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
         //改变loading界面的文字
-        loadingTips.text = string.Format(originText, loadingTime1);
+        loadingTips.text = string.Format(originText, elapsedTime);
     }
 }

@@ -6,7 +6,7 @@ public class MiniStoreUI : StoreUI
 	Button mainShopBtn;
 	Button getitFreeBtn;
 
-	private static GameObject shoppingPrefab = null;
+	private static GameObject mainStorePrefab = null;
 
 	void Awake()
 	{
@@ -19,14 +19,14 @@ public class MiniStoreUI : StoreUI
 	
 	void Start () {
 		Init();
-		hv.SetTrigger("in");
+		panelAnimator.SetTrigger("in");
 	}
 
 	void OnMainShopBtn() 
     {
 	    AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/shop_menu_close");
 
-		hv.SetTrigger("out");
+		panelAnimator.SetTrigger("out");
 		
 		// The main store is built after 0.5s so the "out" animation can play. It is parented
 		// beside this panel.
@@ -34,11 +34,11 @@ public class MiniStoreUI : StoreUI
 		{
 			UIManager.instance.LockScreen(0.5f);
 
-			if (shoppingPrefab == null)
+			if (mainStorePrefab == null)
 			{
-				shoppingPrefab = Resources.Load<GameObject>("Prefabs/MainStore");
+				mainStorePrefab = Resources.Load<GameObject>("Prefabs/MainStore");
 			}
-			var go = Instantiate(shoppingPrefab);
+			var go = Instantiate(mainStorePrefab);
 			go.transform.SetParent(transform.parent);
 			go.transform.localScale = Vector3.one;
 			var mainStoreUI = go.GetComponent<MainStoreUI>();

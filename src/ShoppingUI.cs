@@ -20,7 +20,7 @@ public class ShoppingUI : StoreUI
 	void Start ()
 	{
 		Init ();
-		hv.SetTrigger ("in");
+		panelAnimator.SetTrigger ("in");
 	}
 
 	void AddBtn (string path, UnityAction action)
@@ -34,7 +34,7 @@ public class ShoppingUI : StoreUI
 	void OnCloseBtn ()
 	{
 		AudioManager.Instance.PlaySoundEffect ("Sounds/SoundEffects/shop_menu_close");
-		hv.SetTrigger ("out");
+		panelAnimator.SetTrigger ("out");
 		Destroy (gameObject, 0.5f);
 	}
 }

@@ -6,10 +6,10 @@ using UnityEngine;
 /// </summary>
 public class StoreUI : MonoBehaviour
 {
-    protected Animator hv;
+    protected Animator panelAnimator;
 
     protected void Init()
     {
-        hv = GetComponent<Animator>();
+        panelAnimator = GetComponent<Animator>();
     }
 }

@@ -111,14 +111,14 @@ public class UIManager : MonoBehaviour
 		instance.OpenScene("PhotoDecoration", delayTime, syncOpen);
 	}
 	
-	public static void OpenTakingPhotoOfBuildinEffects(float delayTime = 0, bool syscOpen = false)
+	public static void OpenTakingPhotoOfBuildinEffects(float delayTime = 0, bool syncOpen = false)
 	{
-		instance.OpenScene("BuildInEffectScene", delayTime, syscOpen);
+		instance.OpenScene("BuildInEffectScene", delayTime, syncOpen);
 	}
 	
-	public static void OpenTakingPhotoOfDIY(float delayTime = 0, bool syscOpen = false)
+	public static void OpenTakingPhotoOfDIY(float delayTime = 0, bool syncOpen = false)
     {
-	    instance.OpenScene("DIYEffectScene", delayTime, syscOpen);
+	    instance.OpenScene("DIYEffectScene", delayTime, syncOpen);
     }
 	
 	/// <summary>
@@ -126,15 +126,15 @@ public class UIManager : MonoBehaviour
 	/// that distinguishes them.
 	/// </summary>
 	public static bool openSupriseSceneWithNotice = true;
-	public static void OpenSupriseScene(float delayTime = 0, bool syscOpen = false)
+	public static void OpenSupriseScene(float delayTime = 0, bool syncOpen = false)
 	{
 		openSupriseSceneWithNotice = false;
-		instance.OpenScene("SupriseScene", delayTime, syscOpen);
+		instance.OpenScene("SupriseScene", delayTime, syncOpen);
 	}
 	
-	public static void OpenSuprisePreviewScene(float delayTime = 0, bool syscOpen = false)
+	public static void OpenSuprisePreviewScene(float delayTime = 0, bool syncOpen = false)
 	{
-		instance.OpenScene("SuprisePreviewScene", delayTime, syscOpen);
+		instance.OpenScene("SuprisePreviewScene", delayTime, syncOpen);
 	}
 	
 	public static void OpenSupriseEditScene(float delayTime = 0, bool syncOpen = false)
