@@ -20,7 +20,7 @@ public class BlushTextureMappingHelper : TextureMappingHelper {
   /// UVs are pixel positions in the reference art. Example: with a 512 px texture, scale is 0.8737,
   /// so (294,59) lands at about (256.9,51.5) px. V is flipped because Unity counts from the bottom.
   /// </summary>
-  public override Vector2[] GetUV(Texture leftBlushTexture){
+  public override Vector2[] GetUV(Texture blushTexture){
     Vector2[] _uv=new Vector2[]{new Vector2(5,1),new Vector2(1,77),new Vector2(12,154),new Vector2(24,229),
       new Vector2(48,305),new Vector2(90,362),new Vector2(147,419),new Vector2(189,314),
       new Vector2(220,282),new Vector2(229,201),new Vector2(292,159),new Vector2(294,59),
@@ -33,11 +33,11 @@ public class BlushTextureMappingHelper : TextureMappingHelper {
     };
     
     float scale = 0.8737201f;
-    scale *= leftBlushTexture.width / 512f;
+    scale *= blushTexture.width / 512f;
     Vector2[] uv=new Vector2[_uv.Length];
     for(int i=0;i<_uv.Length;i++){
       _uv[i] *= scale;
-      uv[i] = new Vector2(_uv[i].x/ leftBlushTexture.width,1-(_uv[i].y) / leftBlushTexture.height);
+      uv[i] = new Vector2(_uv[i].x/ blushTexture.width,1-(_uv[i].y) / blushTexture.height);
     }
     return uv;
   }

@@ -37,7 +37,7 @@ public class Coloring : MonoBehaviour
         faceFilterUI.onClickItem += (item, type, index, canUse) => { if (type != FilterItemType.eColor) onClickItem(item, type, index); };
     }
 
-    Color32[] color = new Color32[] {new Color32(254, 133, 190, 255), new Color32(204, 187, 231, 255), new Color32(252, 163,97, 255), new Color32(168, 224, 167, 255), 
+    Color32[] penColors = new Color32[] {new Color32(254, 133, 190, 255), new Color32(204, 187, 231, 255), new Color32(252, 163,97, 255), new Color32(168, 224, 167, 255), 
         new Color32(104,226,252,255),
         new Color32(154,119,234,255),  new Color32(252, 245,117, 255), };
 
@@ -125,7 +125,7 @@ public class Coloring : MonoBehaviour
         if (type == FilterItemType.eColor)
         {
             // index is 1-based from 1 to 7. For example, 1 selects (254,133,190).
-            painter.penColor = color[index - 1];
+            painter.penColor = penColors[index - 1];
         }
         else
         {

@@ -31,7 +31,7 @@ public class FaceSelectUI : MonoBehaviour
 
 
 
-        float scaleTime = 1.5f;
+        float zoomScale = 1.5f;
         float waitTime = 1f;
         float rotateTime = 1f;
 
@@ -40,7 +40,7 @@ public class FaceSelectUI : MonoBehaviour
         transform.parent.GetComponent<RectTransform>().pivot = pivots[index - 1];
 		transform.parent.GetComponent<RectTransform>().position = new Vector3(pivots[index - 1].x * Screen.width, pivots[index - 1].y * Screen.height, 0);
 		// Scales to 1.5 over waitTime (1s).
-		transform.parent.transform.DOScale(scaleTime,waitTime);
+		transform.parent.DOScale(zoomScale,waitTime);
 
 		// Maps each index to its button name. For example, index 1 maps to btn_face2.
 		int[] imgIndex = new int[] { 2, 4, 3, 5, 1 };

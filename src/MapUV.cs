@@ -131,8 +131,8 @@ public class MapUV : MonoBehaviour
             var indexTracker = 0;
             for (var k = 0; k < submeshData.Count; k++)
             {
-                var submeshIndex = submeshData[k].Count;
-                var indices = new int[submeshIndex];
+                var submeshVertexCount = submeshData[k].Count;
+                var indices = new int[submeshVertexCount];
                 for (var i = 0; i < indices.Length; i++) indices[i] = indexes[indexTracker + i];
 
                 indexTracker += indices.Length;

@@ -110,8 +110,8 @@ public class NewFacePattern : MonoBehaviour
 	{
 		string[] arrayNum = new string[5] {"1","2","3","4","5"};
 		// currentNewFaceFilterIndex is 1-based and must be 1 to 5. 0 or 6 throws here and in the
-		// offset lookups below. Index 2 gives str "2", so paths like "NewFaceFilter/mask/ear_2_1".
-		string str = arrayNum[GameData.instance.currentNewFaceFilterIndex - 1];
+		// offset lookups below. Index 2 gives faceNumber "2", so paths like "NewFaceFilter/mask/ear_2_1".
+		string faceNumber = arrayNum[GameData.instance.currentNewFaceFilterIndex - 1];
 
 		Vector2 maskSize = Vector2.zero;
 
@@ -136,7 +136,7 @@ public class NewFacePattern : MonoBehaviour
 
 		//Ear
 		//==========
-		string earFramePath = "NewFaceFilter/mask/ear_"+str+"_1";
+		string earFramePath = "NewFaceFilter/mask/ear_"+faceNumber+"_1";
 		earFrameObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(earFramePath);
 		if(earFrameObj.GetComponent<SpriteRenderer>().sprite == null)
 		{
@@ -148,11 +148,11 @@ public class NewFacePattern : MonoBehaviour
 		}
 		else
 		{
-			string earMaskPath = "NewFaceFilter/mask/ear_"+str+"_2";
+			string earMaskPath = "NewFaceFilter/mask/ear_"+faceNumber+"_2";
 			earCavasObj.GetComponent<RenderTexturePainter>().maskTexture = Resources.Load<Texture>(earMaskPath) as Texture2D;
 			earBgObj.GetComponent<SpriteRenderer> ().sprite = Resources.Load<Sprite> (earMaskPath);
 
-			string earMaterialPath = "NewFaceFilter/Materials/EarMaskMat_"+str;
+			string earMaterialPath = "NewFaceFilter/Materials/EarMaskMat_"+faceNumber;
 			Material earMat = Resources.Load(earMaterialPath) as Material;
 			earMaskObj.GetComponent<SpriteMask>().maskMaterials[0] = earMat;
 
@@ -170,7 +170,7 @@ public class NewFacePattern : MonoBehaviour
 
 		//Nose
 		//==========
-		string noseFramePath = "NewFaceFilter/mask/nose_"+str+"_1";
+		string noseFramePath = "NewFaceFilter/mask/nose_"+faceNumber+"_1";
 		noseFrameObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(noseFramePath);
 		if(noseFrameObj.GetComponent<SpriteRenderer>().sprite == null)
 		{
@@ -179,11 +179,11 @@ public class NewFacePattern : MonoBehaviour
 		}
 		else
 		{
-			string noseMaskPath = "NewFaceFilter/mask/nose_"+str+"_2";
+			string noseMaskPath = "NewFaceFilter/mask/nose_"+faceNumber+"_2";
 			noseCavasObj.GetComponent<RenderTexturePainter>().maskTexture = Resources.Load<Texture>(noseMaskPath) as Texture2D;
 			noseBgObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (noseMaskPath);
 
-			string noseMaterialPath = "NewFaceFilter/Materials/NoseMaskMat_"+str;
+			string noseMaterialPath = "NewFaceFilter/Materials/NoseMaskMat_"+faceNumber;
 			Material noseMat = Resources.Load(noseMaterialPath) as Material;
 			noseMaskObj.GetComponent<SpriteMask>().maskMaterials[0] = noseMat;
 
@@ -199,7 +199,7 @@ public class NewFacePattern : MonoBehaviour
 
 		//Face
 		//==========
-		string faceFramePath = "NewFaceFilter/mask/face_"+str+"_1";
+		string faceFramePath = "NewFaceFilter/mask/face_"+faceNumber+"_1";
 		faceFrameObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(faceFramePath);
 		if(faceFrameObj.GetComponent<SpriteRenderer>().sprite == null)
 		{
@@ -210,12 +210,11 @@ public class NewFacePattern : MonoBehaviour
 		}
 		else
 		{
-			string faceMaskPath = "NewFaceFilter/mask/face_"+str+"_2";
-			Texture2D texture2d = Resources.Load<Texture>(faceMaskPath) as Texture2D;
-			faceCavasObj.GetComponent<RenderTexturePainter>().maskTexture = texture2d;
+			string faceMaskPath = "NewFaceFilter/mask/face_"+faceNumber+"_2";
+			faceCavasObj.GetComponent<RenderTexturePainter>().maskTexture = Resources.Load<Texture>(faceMaskPath) as Texture2D;
 			faceBgObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (faceMaskPath);
 
-			string faceMaterialPath = "NewFaceFilter/Materials/FaceMaskMat_"+str;
+			string faceMaterialPath = "NewFaceFilter/Materials/FaceMaskMat_"+faceNumber;
 			Material faceMat = Resources.Load(faceMaterialPath) as Material;
 
 			// Without a face material the mask keeps its scene material and rect. The canvas is
@@ -236,7 +235,7 @@ public class NewFacePattern : MonoBehaviour
 
 		//Eye
 		//==========
-		string eyeFramePath = "NewFaceFilter/mask/eye_"+str+"_1";
+		string eyeFramePath = "NewFaceFilter/mask/eye_"+faceNumber+"_1";
 		eyeFrameObj.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(eyeFramePath);
 		if(eyeFrameObj.GetComponent<SpriteRenderer>().sprite == null)
 		{
@@ -271,10 +270,8 @@ public class NewFacePattern : MonoBehaviour
 		
 		RectTransform rectTransform = canvas.GetComponent<RectTransform> ();
 		var contentWidth = rectTransform.rect.width;
-		var contentHeigh = rectTransform.rect.height;
 		CanvasScaler scaler = canvas.GetComponent<CanvasScaler> ();
 		float referenceWidth = scaler.referenceResolution.x;
-		float referenceHeigh = scaler.referenceResolution.y;
 		float scale = oriScale * contentWidth / referenceWidth;
 		if (addedDecoration) {
 			// One-time hint. After the first decoration, the scale guide shows on a frame with no
@@ -438,134 +435,134 @@ public class NewFacePattern : MonoBehaviour
 	}
 
 	private GameObject addSticker(string decoName, string decoImagePath, string decoImageName, bool canDragAndScale = true){
-		GameObject sprite = new GameObject();
-		sprite.name = decoName;
-		sprite.transform.parent = earFrameObj != null ? earFrameObj.transform : activeFrameObj.transform;
-		sprite.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
+		GameObject decoObj = new GameObject();
+		decoObj.name = decoName;
+		decoObj.transform.parent = earFrameObj != null ? earFrameObj.transform : activeFrameObj.transform;
+		decoObj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
 
-		SpriteRenderer decoration = sprite.AddComponent<SpriteRenderer> ();
+		SpriteRenderer spriteRenderer = decoObj.AddComponent<SpriteRenderer> ();
 		// Every sprite under the path is loaded and matched by name. With no match the renderer is
 		// left without a sprite.
-		Sprite[] objs = Resources.LoadAll<Sprite> (decoImagePath);
+		Sprite[] sprites = Resources.LoadAll<Sprite> (decoImagePath);
 		Sprite selectedSprite = null;
-		for (int i = 0; i < objs.Length; i++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
-			if (objs [i].name == decoImageName) {
-				selectedSprite = objs [i];
+			if (sprites [i].name == decoImageName) {
+				selectedSprite = sprites [i];
 				break;
 			}
 		}
-		decoration.sprite = selectedSprite;
+		spriteRenderer.sprite = selectedSprite;
 		// The parent is set before this, so the decoration's local scale equals the mask parent's
 		// scale relative to its new parent.
-		sprite.transform.localScale = spriteMask.transform.parent.transform.localScale; 
+		decoObj.transform.localScale = spriteMask.transform.parent.localScale; 
 
 		Debug.Log ("canDragAndScale: " + canDragAndScale);
 		if (canDragAndScale) {
-			DragAndScale ds = sprite.AddComponent<DragAndScale>();
+			DragAndScale ds = decoObj.AddComponent<DragAndScale>();
 			ds.scaleSensitivity = 100f;
 			ds.dragSensitivity = 30f;
 			ds.scaleUnit = 0.1f;
 		}
-		BoxCollider2D coll = sprite.AddComponent<BoxCollider2D>();
-		return sprite;
+		decoObj.AddComponent<BoxCollider2D>();
+		return decoObj;
 	}
 
 	private GameObject addDecorationNormal(string decoName, string decoImagePath, string decoImageName, bool canDragAndScale = true){
-		GameObject sprite = new GameObject();
-		sprite.name = decoName;
-		sprite.transform.parent = spriteMask.transform;
-		sprite.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
+		GameObject decoObj = new GameObject();
+		decoObj.name = decoName;
+		decoObj.transform.parent = spriteMask.transform;
+		decoObj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
 
-		SpriteRenderer decoration = sprite.AddComponent<SpriteRenderer> ();
-		Sprite[] objs = Resources.LoadAll<Sprite> (decoImagePath);
+		SpriteRenderer spriteRenderer = decoObj.AddComponent<SpriteRenderer> ();
+		Sprite[] sprites = Resources.LoadAll<Sprite> (decoImagePath);
 		Sprite selectedSprite = null;
-		for (int i = 0; i < objs.Length; i++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
-			if (objs [i].name == decoImageName) {
-				selectedSprite = objs [i];
+			if (sprites [i].name == decoImageName) {
+				selectedSprite = sprites [i];
 				break;
 			}
 		}
-		decoration.sprite = selectedSprite;
-		sprite.transform.localScale = spriteMask.transform.parent.transform.localScale; 
+		spriteRenderer.sprite = selectedSprite;
+		decoObj.transform.localScale = spriteMask.transform.parent.localScale; 
 
 		Debug.Log ("canDragAndScale: " + canDragAndScale);
 		if (canDragAndScale) {
-			DragAndScale ds = sprite.AddComponent<DragAndScale>();
+			DragAndScale ds = decoObj.AddComponent<DragAndScale>();
 			ds.scaleSensitivity = 100f;
 			ds.dragSensitivity = 30f;
 			ds.scaleUnit = 0.1f;
 		}
-		BoxCollider2D coll = sprite.AddComponent<BoxCollider2D>();
-		return sprite;
+		decoObj.AddComponent<BoxCollider2D>();
+		return decoObj;
 	}
 
 	private GameObject addDecoration(string decoName, string decoImagePath, string decoImageName, bool canDragAndScale = true){
-		GameObject sprite = new GameObject();
-		sprite.name = decoName;
-		sprite.transform.parent = spriteMask.transform;
-		sprite.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
+		GameObject decoObj = new GameObject();
+		decoObj.name = decoName;
+		decoObj.transform.parent = spriteMask.transform;
+		decoObj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
 
-		SpriteRenderer decoration = sprite.AddComponent<SpriteRenderer> ();
-		Sprite[] objs = Resources.LoadAll<Sprite> (decoImagePath);
+		SpriteRenderer spriteRenderer = decoObj.AddComponent<SpriteRenderer> ();
+		Sprite[] sprites = Resources.LoadAll<Sprite> (decoImagePath);
 		Sprite selectedSprite = null;
-		for (int i = 0; i < objs.Length; i++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
-			if (objs [i].name == decoImageName) {
-				selectedSprite = objs [i];
+			if (sprites [i].name == decoImageName) {
+				selectedSprite = sprites [i];
 				break;
 			}
 		}
-		decoration.sprite = selectedSprite;
+		spriteRenderer.sprite = selectedSprite;
 		// Decorations made here share the photo's material.
-		decoration.material = photo.GetComponent<SpriteRenderer>().material;
-		sprite.transform.localScale = spriteMask.transform.parent.transform.localScale; 
+		spriteRenderer.material = photo.GetComponent<SpriteRenderer>().material;
+		decoObj.transform.localScale = spriteMask.transform.parent.localScale; 
 
 		Debug.Log ("canDragAndScale: " + canDragAndScale);
 		if (canDragAndScale) {
-			DragAndScale ds = sprite.AddComponent<DragAndScale>();
+			DragAndScale ds = decoObj.AddComponent<DragAndScale>();
 			ds.scaleSensitivity = 100f;
 			ds.dragSensitivity = 30f;
 			ds.scaleUnit = 0.1f;
 		}
-		BoxCollider2D coll = sprite.AddComponent<BoxCollider2D>();
-		return sprite;
+		decoObj.AddComponent<BoxCollider2D>();
+		return decoObj;
 	}
 
 	private GameObject addDecoration(GameObject parent, string decoName, string decoImagePath, string decoImageName, bool canDragAndScale = true){
-		GameObject sprite = new GameObject();
-		sprite.name = decoName;
-		sprite.transform.parent = parent.transform;
-		sprite.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
+		GameObject decoObj = new GameObject();
+		decoObj.name = decoName;
+		decoObj.transform.parent = parent.transform;
+		decoObj.transform.position = new Vector3 (this.transform.position.x, this.transform.position.y, -1);
 
-		SpriteRenderer decoration = sprite.AddComponent<SpriteRenderer> ();
-		Sprite[] objs = Resources.LoadAll<Sprite> (decoImagePath);
+		SpriteRenderer spriteRenderer = decoObj.AddComponent<SpriteRenderer> ();
+		Sprite[] sprites = Resources.LoadAll<Sprite> (decoImagePath);
 		Sprite selectedSprite = null;
-		for (int i = 0; i < objs.Length; i++)
+		for (int i = 0; i < sprites.Length; i++)
 		{
-			if (objs [i].name == decoImageName) {
-				selectedSprite = objs [i];
+			if (sprites [i].name == decoImageName) {
+				selectedSprite = sprites [i];
 				break;
 			}
 		}
-		decoration.sprite = selectedSprite;
+		spriteRenderer.sprite = selectedSprite;
 
 		// The stamp uses the part's mask material, so parent must have a SpriteMask with at least
 		// one mask material. Here a collider is added only for draggable decorations.
-		decoration.material = parent.GetComponent<SpriteMask>().maskMaterials[0];
-		sprite.transform.localScale = spriteMask.transform.parent.transform.localScale; 
+		spriteRenderer.material = parent.GetComponent<SpriteMask>().maskMaterials[0];
+		decoObj.transform.localScale = spriteMask.transform.parent.localScale; 
 
 		Debug.Log ("canDragAndScale: " + canDragAndScale);
 		if (canDragAndScale) {
-			DragAndScale ds = sprite.AddComponent<DragAndScale>();
+			DragAndScale ds = decoObj.AddComponent<DragAndScale>();
 			ds.scaleSensitivity = 100f;
 			ds.dragSensitivity = 30f;
 			ds.scaleUnit = 0.1f;
-			BoxCollider2D coll = sprite.AddComponent<BoxCollider2D>();
+			decoObj.AddComponent<BoxCollider2D>();
 		}
 
-		return sprite;
+		return decoObj;
 	}
 
 	private void selectedPhotoHandle(Sprite selectedPhoto)

@@ -19,7 +19,7 @@ public class NoseTextureMappingHelper : TextureMappingHelper {
   /// With scale 1, a 512 px texture keeps the pixel values as they are; a texture of any other
   /// width is scaled in proportion.
   /// </summary>
-  public override Vector2[] GetUV(Texture leftBlushTexture){
+  public override Vector2[] GetUV(Texture noseTexture){
     Vector2[] _uv=new Vector2[]{
       new Vector2(1,88),new Vector2(12,155),new Vector2(32,223),new Vector2(32,223),
       new Vector2(256,225),new Vector2(256,196),new Vector2(256,93),new Vector2(256,2),
@@ -27,11 +27,11 @@ public class NoseTextureMappingHelper : TextureMappingHelper {
       new Vector2(256,2),new Vector2(256,93),new Vector2(256,196),new Vector2(256,225)
     };
     float scale = 1f;
-    scale *= leftBlushTexture.width / 512f;
+    scale *= noseTexture.width / 512f;
     Vector2[] uv=new Vector2[_uv.Length];
     for(int i=0;i<_uv.Length;i++){
       _uv[i] *= scale;
-      uv[i] = new Vector2(_uv[i].x / leftBlushTexture.width,1-(_uv[i].y) / leftBlushTexture.height);
+      uv[i] = new Vector2(_uv[i].x / noseTexture.width,1-(_uv[i].y) / noseTexture.height);
     }
     return uv;
   }

@@ -76,8 +76,6 @@ public class TakingPhotoOfDiy : MonoBehaviour
 
     private bool recording = false;
 
-    static UnityAction fn;
-    static UnityAction fo;
     void Awake()
     {
         Transform popCanvas = transform.parent.Find("popupCanvas");

@@ -327,11 +327,9 @@ namespace DlibFaceLandmarkDetectorProject
                 // The built-in nose sprite is always Nose1-1, centred, whatever noseTextureIndex
                 // holds.
                 case FaceFilterType.eBuildIn:
-                    Sprite sp = null;
                     string path = "mask/BuildIn2/Nose1-1";
                     Texture2D tex = Resources.Load(path) as Texture2D;
-                    sp = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f,0.5f));
-                    return sp;
+                    return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f,0.5f));
                 case FaceFilterType.eCustom:
                     return noseSprite;
                 default:
@@ -344,7 +342,6 @@ namespace DlibFaceLandmarkDetectorProject
         private Texture noseTexture;
         protected Texture eyeShadowTexture;
         private Texture blushTexture;
-        private static UnityEngine.Events.UnityAction fl;
 
         /// <summary>
         /// Gets the nose texture (for base mat).
