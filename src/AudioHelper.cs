@@ -5,17 +5,17 @@ public class AudioHelper  {
 	//资源秒长
 	public static float GetAudioTime(string path)
 	{
-		float a = 0;
+		float seconds = 0;
 		
 		AudioClip clip = Resources.Load<AudioClip>(path);
 		
 		if(clip != null)
 		{
-			a = clip.length;
+			seconds = clip.length;
 		}
 		
 		Resources.UnloadAsset(clip);
 
-		return a;
+		return seconds;
 	}
 }

@@ -74,12 +74,12 @@ public class TakingPhotoOfDiy : MonoBehaviour
     private Coroutine newFaceFilterItemLoader;
     private GameObject itemClickParticle;
 
-    private bool recording = false;
+    private bool isCapturing = false;
 
     void Awake()
     {
         Transform popCanvas = transform.parent.Find("popupCanvas");
-        gameObject.AddComponent<HomeAndShopBtnDeal>().parentTransform = popCanvas.transform;
+        gameObject.AddComponent<HomeAndShopBtnDeal>().parentTransform = popCanvas;
 
         faceFilterBtn = transform.Find("box1/GameObject/ScrollRect/content/face_1").GetComponent<Button>();
         eyeShadowBtn = transform.Find("box1/GameObject/ScrollRect/content/eye_shadow_1").GetComponent<Button>();
@@ -93,8 +93,8 @@ public class TakingPhotoOfDiy : MonoBehaviour
         takingPhotoBtn = transform.Find("box/btn_camera").GetComponent<Button>();
 
         showBtn.gameObject.SetActive(false);
-        hideBtn.onClick.AddListener(OnHideBtn);
-        showBtn.onClick.AddListener(OnHideBtn);
+        hideBtn.onClick.AddListener(OnHideOrShowBtn);
+        showBtn.onClick.AddListener(OnHideOrShowBtn);
         inEffectBtn.onClick.AddListener(OnInEffectBtn);
         photoDecorationBtn.onClick.AddListener(OnPhotoDecorationBtn);
         takingPhotoBtn.onClick.AddListener(OnTakingPhotoBtn);
@@ -296,10 +296,10 @@ public class TakingPhotoOfDiy : MonoBehaviour
         }, 0f, false);
     }
 
-    void OnHideBtn()
+    void OnHideOrShowBtn()
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/Button Click 2");
-        UIManager.instance.LockScreen(0.3f);
+        UIManager.instance.LockScreen(ConstDefine.LOCK_SCREEN_TIME_SHOW_HIDE);
         if (show)
         {
             animator1.SetTrigger("hide");
@@ -329,7 +329,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
 
     void OnReturnBtn()
     {
-        UIManager.instance.LockScreen(0.3f);
+        UIManager.instance.LockScreen(ConstDefine.LOCK_SCREEN_TIME_SHOW_HIDE);
         animator1.SetTrigger("show");
         firstItemsView.gameObject.SetActive(true);
         secondItemsView.gameObject.SetActive(false);
@@ -548,7 +548,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
 
     public IEnumerator SeriousPhotoes()
     {
-        recording = true;
+        isCapturing = true;
         animator1.SetTrigger("hideAll");
         animator2.SetTrigger("hide");
         AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/pop_up_close");
@@ -645,7 +645,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
         UIManager.OpenPhotoDecorationScene(0f, true);
         useCameraLight(true);
         AudioManager.Instance.StopMusicByPath("Sounds/SoundEffects/video recording blip");
-        recording = false;
+        isCapturing = false;
     }
 
     /// <summary>
@@ -705,7 +705,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
         }
     }
 
-    Sprite GetIconSprite2(int firstIdx, int secondIdx)
+    Sprite GetBuildInIconSprite(int firstIdx, int secondIdx)
     {
         string filePath = "UI2/BuildInItemsIcon/";
         switch (GameData.instance.itemType)
@@ -806,7 +806,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
         // how many icon files exist with no gap.
         while (true)
         {
-            Sprite iconSprite = GetIconSprite2(firstIdx, secondIdx);
+            Sprite iconSprite = GetBuildInIconSprite(firstIdx, secondIdx);
             if (iconSprite != null)
             {
                 GameObject go = Instantiate(scrollItem.gameObject);
@@ -822,7 +822,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
                     handle = go.AddComponent<ScrollRectItemClickHandle>();
                 }
                 Transform popCanvas = transform.parent.Find("popupCanvas");
-                handle.popCanvas = popCanvas.transform;
+                handle.popCanvas = popCanvas;
                 handle.onClickItem = OnClickItem;
                 // lockIndex counts built-in items from 1 on its own, so lock state does not depend
                 // on how many new faces come first.
@@ -841,13 +841,13 @@ public class TakingPhotoOfDiy : MonoBehaviour
         // The content width is made from idx, one more than the last used name, times the cell
         // width plus spacing, plus padding; e.g. idx 6 with cell 150 and spacing 10 and padding 20
         // gives 980.
-        rect.sizeDelta = new Vector2((0 + idx) * (grid.cellSize.x + grid.spacing.x) + grid.padding.left + grid.padding.right, grid.cellSize.y);
+        rect.sizeDelta = new Vector2(idx * (grid.cellSize.x + grid.spacing.x) + grid.padding.left + grid.padding.right, grid.cellSize.y);
         rect.pivot = rect.anchorMin = rect.anchorMax = new Vector2(0, 0.5f);
-        Vector3 temp = rect.anchoredPosition;
+        Vector3 anchoredPos = rect.anchoredPosition;
         // The content is placed so its right edge lines up with the scroll view's right edge; a
         // later ScrollToLeft call moves it back to the start.
-        temp.x = 0 - rect.rect.width + scrollRect.GetComponent<RectTransform>().rect.width;
-        rect.anchoredPosition = temp;
+        anchoredPos.x = -rect.rect.width + scrollRect.GetComponent<RectTransform>().rect.width;
+        rect.anchoredPosition = anchoredPos;
     }
 
     /// <summary>
@@ -999,7 +999,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
                 if (GameData.instance.itemType == ItemType.eDiyFaceFilter)
                 {
                     AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/Click");
-                    lastPlayFile = "Sounds/VoiceOver/" + 11 + "" + string.Empty;
+                    lastPlayFile = "Sounds/VoiceOver/" + 11;
                     AudioManager.Instance.PlayMusic(lastPlayFile, 1f);
                 }
                 else
@@ -1015,7 +1015,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
                 // Picks one of the voice clips 3 to 9; the upper bound of the int overload is left
                 // out.
                 int index = Random.Range(3, 10);
-                lastPlayFile = "Sounds/VoiceOver/" + index + "" + string.Empty;
+                lastPlayFile = "Sounds/VoiceOver/" + index;
                 AudioManager.Instance.PlayMusic(lastPlayFile, 1f);
 
                 ShowItemClickParticle();
@@ -1045,7 +1045,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
         if (Vector2.Distance(v2, lastPos) < 0.01f) {
             AudioManager.Instance.StopMusicByPath("Sounds/SoundEffects/Scroll 02");
         } else {
-            if (!recording) {
+            if (!isCapturing) {
                 AudioManager.Instance.PlayMusic("Sounds/SoundEffects/Scroll 02", 1f, true);
             }
         }
@@ -1069,7 +1069,7 @@ public class TakingPhotoOfDiy : MonoBehaviour
         for (int i = 0; i < count; ++i)
         {
             tran = itemsParent.GetChild(i);
-            if (FullVisible(tran, scrollRect.GetComponent<Transform>()))
+            if (FullVisible(tran, scrollRect))
             {
                 tran.GetComponent<Toggle>().interactable = true;
             }
@@ -1133,9 +1133,9 @@ public class TakingPhotoOfDiy : MonoBehaviour
 
     IEnumerator TakePhoto()
     {
-        recording = true;
+        isCapturing = true;
         // The screen is locked for the whole 6 second countdown and capture.
-        UIManager.instance.LockScreen(6f);
+        UIManager.instance.LockScreen(ConstDefine.LOCK_SCREEN_TIME_TAKE_PHOTO);
         AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/Button Click 2");
 
         //开始倒计时动画
@@ -1191,22 +1191,21 @@ public class TakingPhotoOfDiy : MonoBehaviour
         image.overrideSprite = sprite;
 
         byte[] m_bytes = texture.EncodeToJPG(90);
-        string m_tempPath = SaveToLocal(m_bytes);
-        Debug.Log("Write to " + m_tempPath);
+        string savedPath = SaveToLocal(m_bytes);
+        Debug.Log("Write to " + savedPath);
 
         AudioManager.Instance.PlaySoundEffect("Sounds/SoundEffects/pop_up_open");
 
         GameData.instance.isCapturedVideo = false;
         UIManager.OpenPhotoDecorationScene(0f, true);
-        recording = false;
+        isCapturing = false;
     }
 
     private Texture2D Capture()
     {
         Rect rect = getCaptureRect();
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
-        Rect screenShotRect = new Rect(rect.x, rect.y, rect.width, rect.height);
-        screenShot.ReadPixels(screenShotRect, 0, 0, false);
+        screenShot.ReadPixels(rect, 0, 0, false);
         screenShot.Apply();
         return screenShot;
     }
